@@ -718,6 +718,13 @@ namespace SELBERO.DTM.DataItems
             : base(enumitem, defaultvalue, ispersistent, defaultvalue)
         {
         }
+        /// <summary>
+        /// Action items: the default value of T, not persistent.
+        /// </summary>
+        public DataItem(Enum enumitem)
+            : this(enumitem, default(T), false)
+        {
+        }
         public DataItem(Enum enumitem, T defaultvalue, bool ispersistent, T defaultvalueonline)
             : base(enumitem, defaultvalue, ispersistent, defaultvalueonline)
         {

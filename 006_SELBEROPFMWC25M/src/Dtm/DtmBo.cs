@@ -8,7 +8,6 @@ using SELBERO.DTM;
 using SELBERO.DTM.BusinessObject;
 using SELBERO.DTM.DataItems;
 using SELBERO.DTM.DeviceDescription;
-using SELBERO.DTM.DevicePictures;
 using SELBERO.DTM.Functions;
 using SELBERO.DTM.Printing;
 using SELBERO.PF.MWC25M.Dtm.DeviceDescription;

@@ -1,10 +1,6 @@
 using CWBaseDefinitions;
 using CWGenericBase;
 using FenviRa;
-using FSChart;
-using FSFdtBase;
-using FSFdtCanBase;
-using FSHFdtBase.General;
 using SELBERO.DTM.BusinessObject;
 using SELBERO.DTM.Communication;
 using SELBERO.PROTOCOL;

@@ -7,9 +7,7 @@ using CWGenericBase;
 using CWBaseDefinitions;
 using SELBERO.DTM.BusinessObject;
 using Jigfdt.Fdt100;
-using FSBaseUI;
 using XPComponent.CustomSDK1Manager;
-using FSFdtCanBase;
 using SELBERO.PROTOCOL.CAN.Dtm;
 
 namespace SELBERO.PF.MWC25M.Dtm

@@ -1,12 +1,10 @@
 using CWBaseDefinitions;
 using CWGenericBase;
 using FenviRa;
-using FSFdtBase;
 using SELBERO.DTM.BusinessObject;
 using SELBERO.DTM.DataItems;
 using SELBERO.DTM.DeviceDescription;
 using SELBERO.DTM.General;
-using SELBERO.DTM.Redundancy;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -91,7 +89,7 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
         {
             m_Bo = bo;
             SupportResetToDefault = false;
-            ExtensionVariable = enumExtensionVariable.None;
+            ExtensionVariable = enumExtensionVariable.FlatDevice_UserdefinedBusinformation;
             ReadOnlyOffline = enumReadOnlyHandling.Never;
         }
 

@@ -1,0 +1,430 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using CWBaseDefinitions;
+using CWGenericBase;
+using SELBERO.DTM.Communication;
+using SELBERO.DTM.DataItems;
+using SELBERO.DTM.DeviceDescription;
+using SELBERO.DTM.Functions;
+using SELBERO.DTM.General;
+using SELBERO.DTM.Printing;
+using SELBERO.Language;
+
+namespace SELBERO.DTM.BusinessObject
+{
+    public enum enumCommunicationType
+    {
+        CAN
+    }
+
+    /// <summary>A bus category (protocol) the DTM supports.</summary>
+    public class DeviceBusCategory
+    {
+        public DeviceBusCategory(string id, string name, enumCommunicationType type)
+        {
+            Id = id;
+            Name = name;
+            CommunicationType = type;
+        }
+        public string Id { get; private set; }
+        public string Name { get; private set; }
+        public enumCommunicationType CommunicationType { get; private set; }
+    }
+
+    /// <summary>
+    /// Business object of a device DTM: its data items with their data objects, the commands that
+    /// read and write them, the cyclic readers, functions, print tree and language data.
+    /// </summary>
+    public abstract class BaseBo : CWBaseBO, ITransactionCallback
+    {
+        public const string CLANGUAGEFILE = "Language.xml";
+
+        private readonly List<DataItem> m_DataItemList = new List<DataItem>();
+        private readonly Dictionary<int, DataItem> m_DataItems = new Dictionary<int, DataItem>();
+        private readonly List<BaseCmd> m_CmdList = new List<BaseCmd>();
+        private readonly List<CyclicCmdReader> m_CyclicReaders = new List<CyclicCmdReader>();
+        private readonly List<BaseFunction> m_Functions = new List<BaseFunction>();
+        private readonly List<PrintRootMenu> m_PrintMenus = new List<PrintRootMenu>();
+        private readonly Dictionary<BaseTransactionInfo, Tuple<BaseCmd, enumBaseBlockType>> m_BlockCmds = new Dictionary<BaseTransactionInfo, Tuple<BaseCmd, enumBaseBlockType>>();
+        private int m_ValidateVariable = -1;
+        private int m_LastValidationFailVariable = -1;
+        private bool m_SuppressWrite;
+
+        protected BaseBo(string datapath, bool supportonlinevariables)
+        {
+            DataPath = datapath;
+            SupportOnlineVariables = supportonlinevariables;
+            Language = new DianavLoc(Path.Combine(datapath ?? "", CLANGUAGEFILE));
+        }
+
+        #region Properties
+        public CWBaseDTM DTMModule { get; set; }
+        public string DataPath { get; private set; }
+        public DianavLoc Language { get; private set; }
+        public DeviceDescriptor DeviceDescriptor { get; private set; }
+        public DeviceDescriptorList DeviceDescriptorList { get; private set; }
+        public IEnumerable<DataItem> DataItemList { get { return m_DataItemList; } }
+        public IEnumerable<BaseCmd> CmdList { get { return m_CmdList; } }
+        public IEnumerable<BaseFunction> FunctionList { get { return m_Functions; } }
+        public IEnumerable<PrintRootMenu> PrintMenuList { get { return m_PrintMenus; } }
+        /// <summary>True from a validated connect until the connection is released.</summary>
+        public bool IsOnline { get; private set; }
+
+        protected abstract string DtmDescription { get; }
+        protected abstract string DtmName { get; }
+        protected abstract string DtmVendorName { get; }
+        protected abstract string DtmMainVersion { get; }
+        protected abstract string DtmVersion { get; }
+        protected abstract DateTime DtmVersionDate { get; }
+        protected abstract IList<DeviceBusCategory> DtmBusCategoryList { get; }
+        #endregion
+
+        protected abstract DeviceDescriptorList GetDeviceDescriptorList();
+        protected abstract void OnInitializeDataset(DeviceDescriptor devdesc);
+
+        /// <summary>
+        /// Loads the device list and builds the dataset for deviceType (the first device when it
+        /// is empty or unknown). A missing or unreadable list is reported, not thrown.
+        /// </summary>
+        public override bool InitNew(string deviceType)
+        {
+            try
+            {
+                DeviceDescriptorList = GetDeviceDescriptorList();
+            }
+            catch (Exception ex)
+            {
+                ErrorMessage("The device list could not be read: " + ex.Message);
+                return false;
+            }
+            DeviceDescriptor = DeviceDescriptorList.GetDescriptionByName(deviceType) ?? DeviceDescriptorList.FirstOrDefault();
+            if (DeviceDescriptor == null)
+            {
+                ErrorMessage("The device list holds no device.");
+                return false;
+            }
+            DTMModule.DtmDeviceName = DeviceDescriptor.DeviceName;
+            OnInitializeDataset(DeviceDescriptor);
+            return true;
+        }
+
+        /// <summary>Name, vendor, version and bus categories of the DTM as FDT-like XML.</summary>
+        public override string GetInformation()
+        {
+            var sb = new StringBuilder("<FDT><DtmInfo");
+            sb.Append(" name=\"" + Esc(DtmName) + "\" vendor=\"" + Esc(DtmVendorName) + "\" description=\"" + Esc(DtmDescription) + "\"");
+            sb.Append(" mainVersion=\"" + Esc(DtmMainVersion) + "\" version=\"" + Esc(DtmVersion) + "\" date=\"" + DtmVersionDate.ToString("yyyy-MM-dd") + "\">");
+            foreach (DeviceBusCategory cat in DtmBusCategoryList)
+            {
+                sb.Append("<BusCategory busCategory=\"" + cat.Id + "\" name=\"" + Esc(cat.Name) + "\"/>");
+            }
+            return sb.Append("</DtmInfo></FDT>").ToString();
+        }
+        private static string Esc(string text)
+        {
+            return System.Security.SecurityElement.Escape(text ?? "");
+        }
+
+        #region Data items
+        /// <summary>Registers the item and creates its data objects at once.</summary>
+        public void AddDataItem(DataItem item)
+        {
+            m_DataItemList.Add(item);
+            m_DataItems[item.Id] = item;
+            item.CreateGenericDataObject(this);
+            item.OfflineItemChanged += OnOfflineItemChanged;
+        }
+        public DataItem GetDataItem(Enum var)
+        {
+            return GetDataItem(Convert.ToInt32(var));
+        }
+        public DataItem GetDataItem(int id)
+        {
+            DataItem item;
+            m_DataItems.TryGetValue(id, out item);
+            return item;
+        }
+        public DataItem GetDataItem(string name)
+        {
+            return m_DataItemList.Find(i => i.Name == name);
+        }
+        public DataItem<T> GetDataItem<T>(Enum var)
+        {
+            return GetDataItem(var) as DataItem<T>;
+        }
+        public DataItem GetExtensionVar(enumExtensionVariable extension)
+        {
+            return m_DataItemList.Find(i => i.ExtensionVariable == extension);
+        }
+        public void SetValidationVariables(int validatevariable, int lastvalidationfailvariable)
+        {
+            m_ValidateVariable = validatevariable;
+            m_LastValidationFailVariable = lastvalidationfailvariable;
+        }
+        public void SetDeviceParameterToBeWrittenState(DataItem item, bool state)
+        {
+            item.SetToBeWrittenState(state);
+        }
+
+        /// <summary>
+        /// A changed DTM value of a device variable is to be written; online it is written to the
+        /// device at once. A value equal to the device's needs no writing.
+        /// </summary>
+        private void OnOfflineItemChanged(DataItem item)
+        {
+            if (!item.IsDeviceVariable || m_SuppressWrite)
+            {
+                return;
+            }
+            if (IsOnline && Equals(item.ValueObject, item.ValueObjectOnline))
+            {
+                item.SetToBeWrittenState(false);
+                return;
+            }
+            item.SetToBeWrittenState(true);
+            if (IsOnline)
+            {
+                RunBlock(enumBaseBlockType.WriteValue, m_CmdList.Where(c => c.Download && c.VarIds.Contains(item.Id)), true);
+            }
+        }
+
+        /// <summary>Sets every resettable item to its default after the user agreed to msgid.</summary>
+        public void ResetAllValuesToDefault(string msgid)
+        {
+            string msg = GetLangStringMsg(msgid, "");
+            if (DTMModule.Dialog.FdtMessageBox(msg, MSGBOXTYPE.MSGBOX_TYPE_QUESTION, MSGBOXBTNGROUP.MSGBOXGROUP_YESNO, MSGBOXBTN.MSGBOXBTN_YES) != MSGBOXBTN.MSGBOXBTN_YES)
+            {
+                return;
+            }
+            foreach (DataItem item in m_DataItemList.Where(i => i.SupportResetToDefault && i.IsPersistent))
+            {
+                item.ValueObject = item.DefaultValueObject;
+            }
+        }
+
+        /// <summary>
+        /// Compares the DTM and device values of the device variables that have a validated
+        /// command; the names that differ go into the validation variable ("" when equal).
+        /// </summary>
+        public bool ValidateOnlineOfflineData()
+        {
+            var differing = new List<string>();
+            if (IsOnline)
+            {
+                foreach (BaseCmd cmd in m_CmdList.Where(c => c.Validate))
+                {
+                    foreach (int id in cmd.VarIds)
+                    {
+                        DataItem item = GetDataItem(id);
+                        if (item != null && item.IsDeviceVariable && !Equals(item.ValueObject, item.ValueObjectOnline) && !differing.Contains(item.Name))
+                        {
+                            differing.Add(item.Name);
+                        }
+                    }
+                }
+            }
+            SetValue(m_ValidateVariable, string.Join(";", differing));
+            if (differing.Count > 0)
+            {
+                SetValue(m_LastValidationFailVariable, differing[0]);
+            }
+            return differing.Count == 0;
+        }
+        private void SetValue(int id, string value)
+        {
+            DataItem item = GetDataItem(id);
+            if (item != null)
+            {
+                item.ValueObject = value;
+            }
+        }
+
+        public override void OnUIWrite(CWGenericDataType obj)
+        {
+            DataItem item = GetDataItem(obj.Name);
+            item?.OnUIItemChanged();
+        }
+
+        protected override void OnPersistentDataLoaded()
+        {
+            foreach (DataItem item in m_DataItemList)
+            {
+                item.OnItemChanged(true);
+            }
+        }
+        #endregion
+
+        #region Language, messages, dialogs
+        public string GetLangString(string key, string defaultvalue)
+        {
+            return Language.GetLabel(key, DTMModule != null ? DTMModule.LanguageId : 0, defaultvalue, "GLOBAL");
+        }
+        /// <summary>The message text of key with %1, %2 … replaced by the '|'-separated info.</summary>
+        public string GetLangStringMsg(string key, string info)
+        {
+            return ToolFunctions.GetLabel(Language, "GLOBAL", key, key + (string.IsNullOrEmpty(info) ? "" : ": %1"), info, false);
+        }
+        public void ErrorMessage(string message)
+        {
+            DTMModule.Events.OnErrorMessage(message);
+        }
+        /// <summary>Asks the frame to open the user interface of a function as a modal dialog.</summary>
+        public void OpenModalDialog(int functionid)
+        {
+            var events = ((IBaseDtmAccess)DTMModule).FDTContainer as Jigfdt.Fdt100.IDtmEvents;
+            events?.OnOpenFunction(DTMModule.SystemTag, functionid, true);
+        }
+        #endregion
+
+        #region Functions and printing
+        public void AddFunction(object function)
+        {
+            m_Functions.Add((BaseFunction)function);
+        }
+        public void AddPrintMenu(PrintRootMenu menu)
+        {
+            m_PrintMenus.Add(menu);
+        }
+        /// <summary>The functions as XML: one Function element with id, label, progId, visibility and type each.</summary>
+        public override string GetFunctions()
+        {
+            var sb = new StringBuilder("<FDT><Functions>");
+            foreach (BaseFunction f in m_Functions)
+            {
+                sb.Append("<Function functionId=\"" + f.Id + "\" label=\"" + Esc(f.GetLabel(this)) + "\" progId=\"" + Esc(f.ProgId) +
+                    "\" visible=\"" + (f.IsVisible ? "1" : "0") + "\" type=\"" + f.FunctionType + "\"/>");
+            }
+            return sb.Append("</Functions></FDT>").ToString();
+        }
+        public override bool InvokeFunction(int functionId)
+        {
+            BaseFunction f = m_Functions.Find(x => x.Id == functionId);
+            return f != null && f.Execute();
+        }
+        #endregion
+
+        #region Commands and communication
+        protected void AddCmd(BaseCmd cmd)
+        {
+            m_CmdList.Add(cmd);
+        }
+        public void AddCyclicDataReader(CyclicCmdReader reader)
+        {
+            m_CyclicReaders.Add(reader);
+        }
+
+        /// <summary>The connection is validated: items go online, readers start, the device is read.</summary>
+        public virtual void OnCommunicationSet()
+        {
+            IsOnline = true;
+            foreach (DataItem item in m_DataItemList)
+            {
+                item.OnCommunicationSet();
+            }
+            foreach (CyclicCmdReader reader in m_CyclicReaders)
+            {
+                reader.Start();
+            }
+            RunBlock(enumBaseBlockType.Connect, m_CmdList.Where(c => c.Upload), false);
+        }
+        public virtual void OnCommunicationReleased()
+        {
+            IsOnline = false;
+            foreach (CyclicCmdReader reader in m_CyclicReaders)
+            {
+                reader.Stop();
+            }
+            foreach (DataItem item in m_DataItemList)
+            {
+                item.OnCommunicationReleased();
+            }
+        }
+
+        /// <summary>Reads every command with upload into the online values.</summary>
+        public void PerformUpload()
+        {
+            RunBlock(enumBaseBlockType.Upload, m_CmdList.Where(c => c.Upload), false);
+        }
+        /// <summary>Writes every changed device parameter that has a download command.</summary>
+        public void PerformDownload()
+        {
+            RunBlock(enumBaseBlockType.Download, m_CmdList.Where(c => c.Download && c.VarIds.Any(id => GetDataItem(id)?.HasToBeWritten == true)), true);
+        }
+
+        private void RunBlock(enumBaseBlockType type, IEnumerable<BaseCmd> cmds, bool write)
+        {
+            if (!IsOnline)
+            {
+                return;
+            }
+            var queue = new TransactionQueue();
+            string commref = DTMModule.CommModule.CommunicationReference;
+            lock (m_BlockCmds)
+            {
+                foreach (BaseCmd cmd in cmds.ToList())
+                {
+                    BaseTransactionInfo info = write ? cmd.MakeDownloadTransaction(commref) : cmd.MakeUploadTransaction(commref);
+                    m_BlockCmds[info] = Tuple.Create(cmd, type);
+                    queue.Enqueue(info);
+                }
+            }
+            DTMModule.CommModule.TransactionBlockRequest(new BaseTransactionBlock(type, queue, this,
+                write ? TRANSACTION_TYPE.TRANSACTION_WRITE : TRANSACTION_TYPE.TRANSACTION_READ, TRANSACTION_PRIORITY.PRIORITY_NORMAL,
+                TBLOCK_ATTRIBUTES.TBLOCK_NONE, type.ToString(), type.ToString()));
+        }
+
+        public void OnTransactionResponse(BaseTransactionInfo TInfo)
+        {
+            Tuple<BaseCmd, enumBaseBlockType> entry;
+            lock (m_BlockCmds)
+            {
+                if (!m_BlockCmds.TryGetValue(TInfo, out entry))
+                {
+                    return;
+                }
+                m_BlockCmds.Remove(TInfo);
+            }
+            BaseCmd cmd = entry.Item1;
+            if (TInfo.CommError == CommunicationError.COMMUNICATIONERROR_NONE && string.IsNullOrEmpty(TInfo.ErrorInfo) && cmd.HandleResponse(TInfo))
+            {
+                if (cmd.IsWrite(TInfo))
+                {
+                    m_SuppressWrite = true;
+                    foreach (int id in cmd.VarIds)
+                    {
+                        DataItem item = GetDataItem(id);
+                        item.ValueObjectOnline = item.ValueObject;
+                        item.SetToBeWrittenState(false);
+                    }
+                    m_SuppressWrite = false;
+                }
+                return;
+            }
+            string name = string.Join(", ", cmd.VarIds.Select(id => GetDataItem(id)).Where(i => i != null).Select(i => GetLangString(i.Name, i.Name)));
+            ReportCmdError(entry.Item2, name, TInfo.ErrorInfo != "" ? TInfo.ErrorInfo : TInfo.CommError.ToString());
+        }
+
+        /// <summary>Reports a failed read or write of the variables named.</summary>
+        protected abstract void ReportCmdError(enumBaseBlockType blocktype, string variables, string error);
+
+        public void OnTransactionBlockStateChange(TransactionBlock TBlock, TBLOCK_STATE blockState)
+        {
+            var block = TBlock as BaseTransactionBlock;
+            if (block != null && blockState == TBLOCK_STATE.TBLOCK_STATE_FINISHED &&
+                (block.BlockType == enumBaseBlockType.Connect || block.BlockType == enumBaseBlockType.Upload))
+            {
+                bool equal = ValidateOnlineOfflineData();
+                BaseFunction check = m_Functions.Find(f => f.FunctionType == enumFunctionType.BeforeOnline);
+                if (!equal && block.BlockType == enumBaseBlockType.Connect && check != null)
+                {
+                    OpenModalDialog(check.Id);
+                }
+            }
+        }
+        #endregion
+    }
+}
