@@ -60,6 +60,12 @@ namespace Jigfdt.Fdt100
         string GetParameters(string parameterPath);
         bool SetParameters(string parameterPath, string xmlDocument);
     }
+    /// <summary>A user interface of a DTM function, created by the frame from the function's ProgId.</summary>
+    public interface IDtmActiveXControl
+    {
+        bool Init(IDtm dtm, int functionId);
+        bool PrepareToRelease();
+    }
     /// <summary>Project persistence: the frame keeps the returned text in its project.</summary>
     public interface IPersistXML
     {

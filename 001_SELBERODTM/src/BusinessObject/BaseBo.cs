@@ -73,6 +73,8 @@ namespace SELBERO.DTM.BusinessObject
         public IEnumerable<PrintRootMenu> PrintMenuList { get { return m_PrintMenus; } }
         /// <summary>True from a validated connect until the connection is released.</summary>
         public bool IsOnline { get; private set; }
+        /// <summary>Raised when IsOnline changes.</summary>
+        public event EventHandler OnlineChanged;
 
         protected abstract string DtmDescription { get; }
         protected abstract string DtmName { get; }
@@ -325,6 +327,7 @@ namespace SELBERO.DTM.BusinessObject
             {
                 item.OnCommunicationSet();
             }
+            OnlineChanged?.Invoke(this, EventArgs.Empty);
             foreach (CyclicCmdReader reader in m_CyclicReaders)
             {
                 reader.Start();
@@ -342,6 +345,7 @@ namespace SELBERO.DTM.BusinessObject
             {
                 item.OnCommunicationReleased();
             }
+            OnlineChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>Reads every command with upload into the online values.</summary>

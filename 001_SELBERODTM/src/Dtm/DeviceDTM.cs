@@ -12,10 +12,13 @@ namespace SELBERO.DTM.Dtm
         {
             get { return (BaseBo)base.BOModule; }
         }
-        /// <summary>The DTM's folder, where its device list and language data lie.</summary>
+        /// <summary>
+        /// The DTM's folder, where its device list and language data lie (the original one, also
+        /// when the host runs a shadow copy of the assembly).
+        /// </summary>
         public string DtmDataPath
         {
-            get { return Path.GetDirectoryName(GetType().Assembly.Location); }
+            get { return Path.GetDirectoryName(new System.Uri(GetType().Assembly.CodeBase).LocalPath); }
         }
 
         public bool InitializeComponents(DeviceComm comm, BaseBo bo)

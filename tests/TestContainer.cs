@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using Jigfdt.Fdt100;
+using SELBERO.PF.MWC25M.Dtm;
+
+namespace Tests
+{
+    /// <summary>The frame's services as the tests need them: records what the DTM reports.</summary>
+    public class TestContainer : IFdtContainer, IDtmEvents
+    {
+        public readonly List<string> Errors = new List<string>();
+        public readonly List<string> Messages = new List<string>();
+        public readonly List<int> OpenedFunctions = new List<int>();
+        public readonly List<string> Prints = new List<string>();
+        /// <summary>The button a message box answers with; -1 takes the default button.</summary>
+        public int Answer = -1;
+
+        public void OnErrorMessage(string systemTag, string message) { lock (Errors) Errors.Add(message); }
+        public void OnPrint(string systemTag, string functionCall) { Prints.Add(functionCall); }
+        public int OnMessageBox(string systemTag, string message, int type, int buttons, int defaultButton)
+        {
+            Messages.Add(message);
+            return Answer >= 0 ? Answer : defaultButton;
+        }
+        public void OnOpenFunction(string systemTag, int functionId, bool modal) { OpenedFunctions.Add(functionId); }
+
+        /// <summary>A DTM started by the frame for the shipped device.</summary>
+        public static DtmMain StartDtm(TestContainer container)
+        {
+            var dtm = new DtmMain();
+            ((IDtm2)dtm).Environment2("Test.1", container, "");
+            ((IDtm2)dtm).SetSystemGuiLabel("Test");
+            Xunit.Assert.True(((IDtm)dtm).InitNew("MWC25M-L2M-B16-V15"));
+            return dtm;
+        }
+    }
+}
