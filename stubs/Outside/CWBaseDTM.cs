@@ -7,7 +7,7 @@ using Jigfdt.Fdt100;
 
 namespace CWGenericBase
 {
-    public class CWBaseDTM : IDtm, IDtm2, IDtmInformation2, IDtmParameter, IPersistXML, IBaseDtmAccess
+    public class CWBaseDTM : IDtm, IDtm2, IDtmInformation2, IDtmParameter, IDtmDocumentation, IPersistXML, IBaseDtmAccess
     {
         public CWBaseDTM()
         {
@@ -59,11 +59,21 @@ namespace CWGenericBase
         /// <summary>functionCall is the FDT function call XML with func:functionId on FDTFunctionCall.</summary>
         public bool InvokeFunctionRequest(string invokeId, string functionCall)
         {
+            int id = FunctionId(functionCall);
+            return id >= 0 && BOModule.InvokeFunction(id);
+        }
+        public string GetDocumentation(string functionCall)
+        {
+            int id = FunctionId(functionCall);
+            return id >= 0 ? BOModule.GetDocumentation(id) : "";
+        }
+        private static int FunctionId(string functionCall)
+        {
             var doc = new XmlDocument();
             doc.LoadXml(functionCall);
             var call = doc.SelectSingleNode("//*[local-name()='FDTFunctionCall']") as XmlElement;
             int id;
-            return call != null && int.TryParse(call.GetAttribute("functionId", "x-schema:DTMFunctionsSchema.xml"), out id) && BOModule.InvokeFunction(id);
+            return call != null && int.TryParse(call.GetAttribute("functionId", "x-schema:DTMFunctionsSchema.xml"), out id) ? id : -1;
         }
 
         public string GetDeviceIdentificationInformation(string request, string protocolId)

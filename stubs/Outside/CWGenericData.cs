@@ -189,6 +189,7 @@ namespace CWGenericBase
         public virtual bool InitNew(string deviceType) { return true; }
         public virtual string GetFunctions() { return "<FDT/>"; }
         public virtual string GetInformation() { return "<FDT/>"; }
+        public virtual string GetDocumentation(int functionId) { return ""; }
         public virtual bool InvokeFunction(int functionId) { return false; }
 
         /// <summary>The persistent offline values as XML: one Object element with Name and Value each.</summary>

@@ -66,6 +66,11 @@ namespace Jigfdt.Fdt100
         bool Init(IDtm dtm, int functionId);
         bool PrepareToRelease();
     }
+    /// <summary>The printable document of a function (HTML).</summary>
+    public interface IDtmDocumentation
+    {
+        string GetDocumentation(string functionCall);
+    }
     /// <summary>Project persistence: the frame keeps the returned text in its project.</summary>
     public interface IPersistXML
     {

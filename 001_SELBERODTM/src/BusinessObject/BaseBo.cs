@@ -302,6 +302,57 @@ namespace SELBERO.DTM.BusinessObject
             }
             return sb.Append("</Functions></FDT>").ToString();
         }
+        /// <summary>
+        /// The printed document of a function: its print tree as HTML, a heading per menu and a
+        /// table row per variable with its label and value (value-list text, unit when asked).
+        /// </summary>
+        public override string GetDocumentation(int functionId)
+        {
+            var function = m_Functions.Find(f => f.Id == functionId) as UIStandardFunction;
+            PrintRootMenu root = function?.PrintVariable == null ? null : m_PrintMenus.Find(m => m.Name == function.PrintVariable.ToString());
+            if (root == null)
+            {
+                return "";
+            }
+            var sb = new StringBuilder("<html><head><meta charset=\"utf-8\"><title>" + Esc(DTMModule.DtmDeviceName) + "</title></head><body>\n");
+            PrintNode(sb, root, 1);
+            return sb.Append("</body></html>\n").ToString();
+        }
+        private void PrintNode(StringBuilder sb, PrintMenu menu, int level)
+        {
+            sb.Append("<h" + level + ">" + Esc(GetLangString(menu.Name, menu.Name)) + "</h" + level + ">\n");
+            var variables = menu.SubNodes.OfType<PrintVariable>().ToList();
+            if (variables.Count > 0)
+            {
+                sb.Append("<table>\n");
+                foreach (PrintVariable v in variables)
+                {
+                    sb.Append("<tr><td>" + Esc(v.Label != "" ? v.Label : GetLangString(v.Name, v.Name)) + "</td><td>" + Esc(PrintValue(v)) + "</td></tr>\n");
+                }
+                sb.Append("</table>\n");
+            }
+            foreach (PrintMenu sub in menu.SubNodes.OfType<PrintMenu>())
+            {
+                PrintNode(sb, sub, Math.Min(level + 1, 6));
+            }
+        }
+        private string PrintValue(PrintVariable v)
+        {
+            DataItem item = GetDataItem(v.Name);
+            if (item == null)
+            {
+                return "";
+            }
+            CWGenericDataType obj = GetObject(v.Dataset, item.Id);
+            string text = obj?.String ?? "";
+            DianavLocEnumItem entry = Language.GetEnumItems(item.Name, DTMModule.LanguageId, "GLOBAL").Find(e => e.Id.ToString() == text);
+            if (entry != null)
+            {
+                text = entry.Text;
+            }
+            return v.WithUnit && !string.IsNullOrEmpty(obj?.Unit) ? text + " " + obj.Unit : text;
+        }
+
         public override bool InvokeFunction(int functionId)
         {
             BaseFunction f = m_Functions.Find(x => x.Id == functionId);
