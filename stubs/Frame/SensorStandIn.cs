@@ -96,10 +96,13 @@ namespace FrameStandIn
             ResetToFactory();
         }
 
-        /// <summary>The folder of the DTM assembly, where its device list and CAN value list lie.</summary>
+        /// <summary>
+        /// The folder of the DTM assembly, where its device list and CAN value list lie (the original
+        /// one, also when the host runs a shadow copy of the assembly, as test hosts do).
+        /// </summary>
         public static string DtmFolder
         {
-            get { return Path.GetDirectoryName(typeof(SELBERO.PF.MWC25M.Dtm.DtmMain).Assembly.Location); }
+            get { return Path.GetDirectoryName(new Uri(typeof(SELBERO.PF.MWC25M.Dtm.DtmMain).Assembly.CodeBase).LocalPath); }
         }
 
         public CanJ1939AddressInfo Address { get; private set; }

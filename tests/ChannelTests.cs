@@ -1,0 +1,286 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Xml;
+using CWGenericBase;
+using FenviRa;
+using FrameStandIn;
+using Jigfdt.Fdt100;
+using SELBERO.PF.MWC25M.Dtm;
+using SELBERO.PF.MWC25M.Dtm.Cmds;
+using SELBERO.PROTOCOL.CAN.Cmds;
+using SELBERO.PROTOCOL.CAN.Communication;
+using Xunit;
+
+namespace Tests
+{
+    // The DTM through the CAN channel stand-in to the sensor stand-in, as the frame joins them.
+    public class ChannelTests
+    {
+        private const string J1939 = "DFD23F87-1FFD-445E-90E0-E0BDB6E480D2";
+        private const string ScanXml = "<FDT xmlns=\"x-schema:FDTScanSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><ScanMode fdt:busCategory=\"{0}\"/></FDT>";
+
+        private static void Wait(Func<bool> done, string what)
+        {
+            for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(50);
+            Assert.True(done(), "timed out: " + what);
+        }
+        private static string Online(DtmMain dtm, VAR var) { return Convert.ToString(dtm.BOModule.GetDataItem(var).ValueObjectOnline); }
+
+        // A DTM connected to a sensor, online and with the connect upload through.
+        private static DtmMain Connect(TestContainer c, CanChannel ch, Action<DtmMain> beforeConnect = null)
+        {
+            var dtm = TestContainer.StartDtm(c);
+            beforeConnect?.Invoke(dtm);
+            ((IDtm)dtm).SetCommunication(ch);
+            Assert.True(((IDtm)dtm).ConnectRequest());
+            Wait(() => dtm.BOModule.IsOnline, "online");
+            Wait(() => Online(dtm, VAR.VarOperationHours) != "-/-", "connect upload");
+            return dtm;
+        }
+
+        [Fact]
+        public void J4_ConnectSubscribesEmcyAndEmcyArrives()
+        {
+            var ch = CanChannel.Create(new MWC25MSensor());
+            var dtm = Connect(new TestContainer(), ch);
+            Wait(() => ch.Comm.Subscribers.Count == 1, "subscribed");
+            ch.RaiseEmcy(0x5000, 0x01, new byte[] { 0x12, 0x34 });
+            var comm = (CanDeviceComm)dtm.CommModule;
+            Wait(() => comm.CanEMCYList.Count == 1, "EMCY");
+            var e = comm.CanEMCYList[0];
+            Assert.Equal("20480 1 18,52", e.ErrorCode + " " + e.ErrorRegister + " " + string.Join(",", e.AdditionalErrorBytes));
+        }
+
+        [Fact]
+        public void J4_WrongIdentityNumberIsRefused()
+        {
+            var c = new TestContainer();
+            var dtm = TestContainer.StartDtm(c);
+            dtm.BOModule.GetDataItem<string>(VAR.VarNodeAddress).Value = "J1939|1|0|0|0|128|0|0|677|5";
+            ((IDtm)dtm).SetCommunication(CanChannel.Create(new MWC25MSensor()));
+            Assert.True(((IDtm)dtm).ConnectRequest());
+            Wait(() => c.Errors.Contains("Conncection with device failed. Device not found."), "refusal message");
+            Assert.False(dtm.BOModule.IsOnline);
+            Assert.False(dtm.CommModule.IsConnected);
+        }
+
+        [Fact]
+        public void J4_ReleaseUnsubscribesAndResetsOnlineValues()
+        {
+            var ch = CanChannel.Create(new MWC25MSensor());
+            var dtm = Connect(new TestContainer(), ch);
+            Wait(() => ch.Comm.Subscribers.Count == 1, "subscribed");
+            Assert.True(((IDtm)dtm).PrepareToReleaseCommunication());
+            Wait(() => !dtm.BOModule.IsOnline, "offline");
+            Assert.Empty(ch.Comm.Subscribers);
+            Assert.False(dtm.CommModule.IsConnected);
+            Assert.Equal("-/-", Online(dtm, VAR.VarDeviceName));
+        }
+
+        [Fact]
+        public void J14_ScanReportsTheSensor()
+        {
+            var ch = CanChannel.Create(new MWC25MSensor());
+            var results = new List<string>();
+            ch.ScanFinished += xml => { lock (results) results.Add(xml); };
+            Assert.True(((IFdtChannelScan)ch).ScanRequest("s1", string.Format(ScanXml, J1939)));
+            Assert.True(((IFdtChannelSubTopology)ch).ScanRequest("s2"));
+            Assert.False(((IFdtChannelScan)ch).ScanRequest("s3", string.Format(ScanXml, Guid.Empty)));
+            Wait(() => { lock (results) return results.Count == 2; }, "scan results");
+            foreach (string xml in results)
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(xml);
+                var found = (XmlElement)doc.SelectSingleNode("//*[local-name()='ScanIdentification']");
+                Assert.Equal("MWC25M-L2M-B16-V15|128|677|0", string.Join("|", new[] { "deviceName", "function", "manufacturerCode", "identityNumber" }.Select(found.GetAttribute)));
+                Assert.Contains("busCategory=\"" + J1939 + "\"", xml);
+            }
+        }
+
+        [Fact]
+        public void J5_ConnectUploadFillsOnlineValues()
+        {
+            var dtm = Connect(new TestContainer(), CanChannel.Create(new MWC25MSensor()));
+            Wait(() => Online(dtm, VAR.VarJ1939SerialNumberHex) != "-/-", "upload");
+            Assert.Equal("MWC25M-L2M-B16-V15", Online(dtm, VAR.VarDeviceName));
+            Assert.Equal("677", Online(dtm, VAR.VarJ1939VendorId));
+            Assert.Equal("2A5", Online(dtm, VAR.VarJ1939VendorIdHex));
+            Assert.Equal("19", Online(dtm, VAR.VarJ1939ProductCodeHex));
+            Assert.StartsWith("205:4", Online(dtm, VAR.VarOperationHours));
+        }
+
+        [Fact]
+        public void J6_DownloadWritesAChangedParameter()
+        {
+            var sensor = new MWC25MSensor();
+            var dtm = Connect(new TestContainer(), CanChannel.Create(sensor),
+                d => d.BOModule.GetDataItem<int>(VAR.VarFilterStrength).Value = 2);
+            var item = dtm.BOModule.GetDataItem<int>(VAR.VarFilterStrength);
+            Assert.True(item.HasToBeWritten);
+            dtm.BOModule.PerformDownload();
+            Wait(() => !item.HasToBeWritten, "written");
+            Assert.Equal(2, sensor.GetNumber(0x4000, 4));
+            sensor.Write(0x4000, 4, new byte[] { 3 }, out _);
+            dtm.BOModule.PerformUpload();
+            Wait(() => item.ValueOnline == 3, "read back");
+        }
+
+        [Fact]
+        public void J6_OutOfRangeWritesAreReported()
+        {
+            var c = new TestContainer();
+            var sensor = new MWC25MSensor();
+            var dtm = Connect(c, CanChannel.Create(sensor));
+            dtm.BOModule.GetDataItem<int>(VAR.VarFilterStrength).Value = 9; // written at once
+            Wait(() => c.Errors.Any(e => e.Contains("could not be written: ") && e.Contains("out of range")), "write value error");
+            dtm.BOModule.PerformDownload();
+            Wait(() => c.Errors.Any(e => e.Contains("could not be written to the device") && e.Contains("out of range")), "download error");
+            Assert.Equal(0, sensor.GetNumber(0x4000, 4));
+        }
+
+        [Fact]
+        public void J7_LiveDistanceUpdates()
+        {
+            var dtm = Connect(new TestContainer(), CanChannel.Create(new MWC25MSensor()));
+            var distance = dtm.BOModule.GetDataItem<int>(VAR.VarDistance);
+            Wait(() => distance.ValueOnline != 0, "first distance");
+            int first = distance.ValueOnline;
+            Assert.InRange(first, 300, 25000);
+            Wait(() => distance.ValueOnline != first, "distance moves");
+            Assert.EndsWith(" mm", Online(dtm, VAR.VarDistanceText));
+            ((IDtm)dtm).PrepareToReleaseCommunication();
+        }
+
+        // DtmComm with the identity check of the project's CanConnectValidator.
+        private class ValidatingComm : DtmComm
+        {
+            private readonly uint m_Vendor;
+            public ValidatingComm(uint vendor) { m_Vendor = vendor; }
+            protected override void GetCommunicationHelpers(string protocolid, out CWBaseXMLConverter xmlconverter, out ConnectValidator connectvalidator)
+            {
+                base.GetCommunicationHelpers(protocolid, out xmlconverter, out connectvalidator);
+                connectvalidator = new CanConnectValidator(DTMModule, m_Vendor, 25, new List<uint> { 1 }, null, null);
+            }
+        }
+
+        [Theory]
+        [InlineData(677u, true)]
+        [InlineData(678u, false)]
+        public void J15_ConnectValidatorChecksTheIdentity(uint vendor, bool match)
+        {
+            var c = new TestContainer();
+            var dtm = new DtmMain();
+            ((IDtm2)dtm).Environment2("Test.1", c, "");
+            dtm.InitializeComponents(new ValidatingComm(vendor), new DtmBo(dtm.DtmDataPath));
+            Assert.True(((IDtm)dtm).InitNew("MWC25M-L2M-B16-V15"));
+            ((IDtm)dtm).SetCommunication(CanChannel.Create(new MWC25MSensor()));
+            Assert.True(((IDtm)dtm).ConnectRequest());
+            if (match)
+            {
+                Wait(() => dtm.BOModule.IsOnline, "validated");
+                Assert.Empty(c.Errors);
+                return;
+            }
+            Wait(() => c.Errors.Any(e => e.Contains("not compatible") && e.Contains("Vendor ID(677")), "not compatible");
+            Assert.False(dtm.CommModule.IsConnected);
+            Assert.False(dtm.BOModule.IsOnline);
+        }
+
+        [Fact]
+        public void J15_CobIdOffsetRule()
+        {
+            var bo = TestContainer.StartDtm(new TestContainer()).BOModule;
+            var cmd = new CanCmdCobId(bo, 0x1800, 1, VAR.VarTransmitPGN, 0x180);
+            Func<uint, int> read = raw =>
+            {
+                var up = CanSDOUploadTransactionInfo.MakeTransaction("c", 0x1800, 1);
+                up.SetDataResponse(BitConverter.GetBytes(raw));
+                Assert.True(cmd.HandleResponse(up));
+                return bo.GetDataItem<int>(VAR.VarTransmitPGN).ValueOnline;
+            };
+            Assert.Equal(5, read(0x185));
+            Assert.Equal(5, read(0x80000185));
+            Assert.Equal(0, read(0x180));
+            Assert.Equal(0, read(0x200));
+            bo.GetDataItem<int>(VAR.VarTransmitPGN).Value = 5;
+            Assert.Equal(new byte[] { 0x85, 0x01, 0, 0 }, ((CanSDODownloadTransactionInfo)cmd.MakeDownloadTransaction("c")).DataRequest);
+        }
+
+        [Fact]
+        public void SensorRules()
+        {
+            var s = new MWC25MSensor();
+            Assert.False(s.Accepts(new CanJ1939AddressInfo("J1939|1|0|0|0|128|0|0|677|1")));
+            Assert.False(s.Write(0x4000, 4, new byte[] { 4 }, out string error));
+            Assert.Contains("out of range", error);
+            Assert.False(s.Write(0x5008, 0, new byte[] { 0x41 }, out error));
+            Assert.False(s.Read(0x6000, 1, out _, out error));
+            Assert.True(s.Write(0x4000, 4, new byte[] { 2 }, out _));
+            Assert.True(s.Write(0x2010, 6, new byte[] { 0x41 }, out _));
+            s.RefuseReset = true;
+            Assert.False(s.Write(0x5011, 1, new byte[] { 1 }, out error));
+            Assert.Equal(2, s.GetNumber(0x4000, 4));
+            s.RefuseReset = false;
+            Assert.True(s.Write(0x5011, 1, new byte[] { 1 }, out _));
+            Assert.Equal(0, s.GetNumber(0x4000, 4));
+            Assert.Equal("", s.GetText(0x2010, 6));
+            Assert.InRange(s.GetNumber(0x2000, 3), 0, 3);
+            Assert.True(s.Read(0x4100, 31, out byte[] echoes, out _));
+            Assert.InRange(echoes[0], 2, 4);
+            Assert.Equal(1 + echoes[0] * 5, echoes.Length);
+        }
+
+        [Fact]
+        public void XmlRoundTripsBothWays()
+        {
+            var dev = new CanJ1939XMLConverter("Test") { CommModule = new DtmComm { BusAddress = "J1939|1|0|0|0|128|0|0|677|9" } };
+            var chan = new CanJ1939XMLConverter(CanChannel.CSYSTEMTAG);
+            var connect = (CanConnectInfo)chan.ConvertConnectRequest(null, "i0", J1939, dev.ConnectRequest());
+            Assert.True(new CanJ1939AddressInfo("J1939|1|0|0|0|128|0|0|677|9").IsEqual(connect.AddressInfo));
+
+            var up = CanSDOUploadTransactionInfo.MakeTransaction("r", 0x5018, 2);
+            var upc = (CanSDOUploadTransactionInfo)chan.ConvertTransactionRequest(null, "i1", dev.TransactionRequest(up, "r"));
+            Assert.Equal("r 20504 2 i1", string.Join(" ", upc.CommRef, upc.Index, upc.SubIndex, upc.InvokeID));
+            upc.SetDataResponse(new byte[] { 0x19, 0, 0, 0 });
+            chan.ConvertTransactionResponse(upc);
+            Assert.True(dev.ConvertTransactionResponse(up, upc.FieldbusFrameResponse));
+            Assert.Equal(new byte[] { 0x19, 0, 0, 0 }, up.DataResponse);
+
+            var down = CanSDODownloadTransactionInfo.MakeTransaction("r", 0x4000, 2, new byte[] { 0x0A, 0x00 });
+            var downc = (CanSDODownloadTransactionInfo)chan.ConvertTransactionRequest(null, "i2", dev.TransactionRequest(down, "r"));
+            Assert.Equal(new byte[] { 0x0A, 0x00 }, downc.DataRequest);
+            downc.ErrorInfo = "out of range";
+            chan.ConvertTransactionResponse(downc);
+            dev.ConvertTransactionResponse(down, downc.FieldbusFrameResponse);
+            Assert.Equal("CW_COMM_REMOTE_ERROR out of range", down.CommError + " " + down.ErrorInfo);
+
+            var emcy = CanEMCYTransactionInfo.MakeTransaction("r", 0x5000, 1, new byte[] { 0xAB });
+            Assert.True(chan.ConvertTransactionResponse(emcy));
+            Assert.Contains("<EMCYWrite emergencyErrorCode=\"20480\" errorRegister=\"1\" manufacturerSpecificErrorCode=\"AB\"/>", emcy.FieldbusFrameResponse);
+        }
+
+        [Fact]
+        public void CommandByteOrders()
+        {
+            var bo = TestContainer.StartDtm(new TestContainer()).BOModule;
+            string Read(CanBaseCmd cmd, string hex, VAR var)
+            {
+                var up = CanSDOUploadTransactionInfo.MakeTransaction("c", cmd.Index, cmd.SubIndex);
+                up.SetDataResponse(SELBERO.DTM.General.ToolFunctions.ConvertStringToByteArray(hex));
+                Assert.True(cmd.HandleResponse(up));
+                return Convert.ToString(bo.GetDataItem(var).ValueObjectOnline);
+            }
+            Assert.Equal("2A5", Read(new CanCmdStringHEX(bo, 0x5018, 1, VAR.VarJ1939VendorId, VAR.VarJ1939VendorIdHex), "A5020000", VAR.VarJ1939VendorIdHex));
+            Assert.Equal("65281", Read(new CanCmdTransmitPGN(bo, 0x5800, 1, VAR.VarTransmitPGN), "01FF00", VAR.VarTransmitPGN));
+            Assert.Equal("-1000", Read(new CanCmdShort(bo, 0x2000, 2, VAR.VarVelocity), "18FC", VAR.VarVelocity));
+            Assert.Equal("10000 mm", Read(new CanCmdDistance(bo, 0x2000, 1, VAR.VarDistance, 1), "1027", VAR.VarDistanceText));
+            Assert.Equal("205:45 h", Read(new CanCmdOperatingHours(bo, 0x2001, 0, VAR.VarOperationHours), "39300000", VAR.VarOperationHours));
+            Assert.Equal("2|1000|-5|200|2500|0|100|", Read(new CanCmdEchoArray(bo, 0x4100, 31, (int)VAR.VarEchoArray), "02 E803 FBFF C8 C409 0000 64", VAR.VarEchoArray));
+            bo.GetDataItem<int>(VAR.VarTransmitPGN).Value = 65282;
+            var pgn = new CanCmdTransmitPGN(bo, 0x5800, 1, VAR.VarTransmitPGN);
+            Assert.Equal(new byte[] { 0x02, 0xFF, 0x00 }, ((CanSDODownloadTransactionInfo)pgn.MakeDownloadTransaction("c")).DataRequest);
+        }
+    }
+}
