@@ -94,7 +94,9 @@ namespace FrameStandIn
 
         private void Log(string text)
         {
-            m_Log.AppendText(DateTime.Now.ToString("HH:mm:ss") + " " + text + Environment.NewLine);
+            text = DateTime.Now.ToString("HH:mm:ss") + " " + text;
+            m_Log.AppendText(text + Environment.NewLine);
+            Console.WriteLine(text);
         }
 
         private class FunctionEntry
