@@ -387,7 +387,6 @@ namespace SELBERO.DTM.BusinessObject
         }
         public virtual void OnCommunicationReleased()
         {
-            IsOnline = false;
             foreach (CyclicCmdReader reader in m_CyclicReaders)
             {
                 reader.Stop();
@@ -396,6 +395,7 @@ namespace SELBERO.DTM.BusinessObject
             {
                 item.OnCommunicationReleased();
             }
+            IsOnline = false;
             OnlineChanged?.Invoke(this, EventArgs.Empty);
         }
 

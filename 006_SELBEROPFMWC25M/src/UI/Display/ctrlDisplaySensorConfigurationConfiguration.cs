@@ -55,11 +55,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarLEDConfiguration.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarLEDConfiguration.ShowToBeWrittenState = false;
             this.ctrlVarLEDConfiguration.Size = new System.Drawing.Size(335, 26);
-            this.ctrlVarLEDConfiguration.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarLEDConfiguration.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarLEDConfiguration.TabIndex = 0;
             this.ctrlVarLEDConfiguration.Text = "#LEDConfiguration#";
             this.ctrlVarLEDConfiguration.UnitsValue = "#ms#";
-            this.ctrlVarLEDConfiguration.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctNoRange;
+            this.ctrlVarLEDConfiguration.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.ComboBox;
             this.ctrlVarLEDConfiguration.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlDisplaySensorConfigurationConfiguration

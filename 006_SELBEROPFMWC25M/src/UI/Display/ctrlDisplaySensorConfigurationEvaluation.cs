@@ -81,10 +81,10 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarMeasurementMode.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarMeasurementMode.ShowToBeWrittenState = false;
             this.ctrlVarMeasurementMode.Size = new System.Drawing.Size(587, 26);
-            this.ctrlVarMeasurementMode.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarMeasurementMode.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarMeasurementMode.TabIndex = 0;
             this.ctrlVarMeasurementMode.Text = "#MeasurementMode#";
-            this.ctrlVarMeasurementMode.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctNoRange;
+            this.ctrlVarMeasurementMode.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.ComboBox;
             this.ctrlVarMeasurementMode.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarForegroundSuppression
@@ -98,11 +98,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarForegroundSuppression.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarForegroundSuppression.ShowToBeWrittenState = false;
             this.ctrlVarForegroundSuppression.Size = new System.Drawing.Size(354, 32);
-            this.ctrlVarForegroundSuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarForegroundSuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarForegroundSuppression.TabIndex = 3;
             this.ctrlVarForegroundSuppression.Text = "#ForegroundSuppression#";
             this.ctrlVarForegroundSuppression.UnitsVisible = true;
-            this.ctrlVarForegroundSuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctMinMax;
+            this.ctrlVarForegroundSuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.NumericUpDown;
             this.ctrlVarForegroundSuppression.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarFilterMode
@@ -115,10 +115,10 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarFilterMode.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarFilterMode.ShowToBeWrittenState = false;
             this.ctrlVarFilterMode.Size = new System.Drawing.Size(587, 26);
-            this.ctrlVarFilterMode.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarFilterMode.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarFilterMode.TabIndex = 1;
             this.ctrlVarFilterMode.Text = "#FilterMode#";
-            this.ctrlVarFilterMode.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctNoRange;
+            this.ctrlVarFilterMode.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.ComboBox;
             this.ctrlVarFilterMode.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarMeasurementRate
@@ -132,11 +132,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarMeasurementRate.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarMeasurementRate.ShowToBeWrittenState = false;
             this.ctrlVarMeasurementRate.Size = new System.Drawing.Size(354, 32);
-            this.ctrlVarMeasurementRate.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarMeasurementRate.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarMeasurementRate.TabIndex = 7;
             this.ctrlVarMeasurementRate.Text = "#MeasurementRate#";
             this.ctrlVarMeasurementRate.UnitsVisible = true;
-            this.ctrlVarMeasurementRate.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctMinMax;
+            this.ctrlVarMeasurementRate.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.NumericUpDown;
             this.ctrlVarMeasurementRate.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarBackgroundSuppression
@@ -150,11 +150,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarBackgroundSuppression.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarBackgroundSuppression.ShowToBeWrittenState = false;
             this.ctrlVarBackgroundSuppression.Size = new System.Drawing.Size(350, 32);
-            this.ctrlVarBackgroundSuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarBackgroundSuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarBackgroundSuppression.TabIndex = 4;
             this.ctrlVarBackgroundSuppression.Text = "#BackgroundSuppression#";
             this.ctrlVarBackgroundSuppression.UnitsVisible = true;
-            this.ctrlVarBackgroundSuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctMinMax;
+            this.ctrlVarBackgroundSuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.NumericUpDown;
             this.ctrlVarBackgroundSuppression.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarFilterStrength
@@ -167,10 +167,10 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarFilterStrength.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarFilterStrength.ShowToBeWrittenState = false;
             this.ctrlVarFilterStrength.Size = new System.Drawing.Size(587, 26);
-            this.ctrlVarFilterStrength.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarFilterStrength.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarFilterStrength.TabIndex = 2;
             this.ctrlVarFilterStrength.Text = "#FilterStrength#";
-            this.ctrlVarFilterStrength.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctNoRange;
+            this.ctrlVarFilterStrength.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.ComboBox;
             this.ctrlVarFilterStrength.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarMaxVelocitySuppression
@@ -184,11 +184,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarMaxVelocitySuppression.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarMaxVelocitySuppression.ShowToBeWrittenState = false;
             this.ctrlVarMaxVelocitySuppression.Size = new System.Drawing.Size(350, 32);
-            this.ctrlVarMaxVelocitySuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarMaxVelocitySuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarMaxVelocitySuppression.TabIndex = 6;
             this.ctrlVarMaxVelocitySuppression.Text = "#MaxVelocitySuppression#";
             this.ctrlVarMaxVelocitySuppression.UnitsVisible = true;
-            this.ctrlVarMaxVelocitySuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctMinMax;
+            this.ctrlVarMaxVelocitySuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.NumericUpDown;
             this.ctrlVarMaxVelocitySuppression.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlVarMinVelocitySuppression
@@ -202,11 +202,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.ctrlVarMinVelocitySuppression.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.ctrlVarMinVelocitySuppression.ShowToBeWrittenState = false;
             this.ctrlVarMinVelocitySuppression.Size = new System.Drawing.Size(354, 32);
-            this.ctrlVarMinVelocitySuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.ctrlVarMinVelocitySuppression.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.ctrlVarMinVelocitySuppression.TabIndex = 5;
             this.ctrlVarMinVelocitySuppression.Text = "#MinVelocitySuppression#";
             this.ctrlVarMinVelocitySuppression.UnitsVisible = true;
-            this.ctrlVarMinVelocitySuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctMinMax;
+            this.ctrlVarMinVelocitySuppression.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.NumericUpDown;
             this.ctrlVarMinVelocitySuppression.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlDisplaySensorConfigurationEvaluation

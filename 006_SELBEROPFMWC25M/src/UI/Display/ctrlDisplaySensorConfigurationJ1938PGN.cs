@@ -54,11 +54,11 @@ namespace SELBERO.PF.MWC25M.UI.Display
             this.VarTransmitPGN.ShowEnumItems = SELBERO.BaseUI.GenericControl.enumSDKShowEnumItems.sdkseiNoTranslation;
             this.VarTransmitPGN.ShowToBeWrittenState = false;
             this.VarTransmitPGN.Size = new System.Drawing.Size(459, 26);
-            this.VarTransmitPGN.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.sdksvInvisible;
+            this.VarTransmitPGN.StatusVisible = SELBERO.BaseUI.GenericControl.enumStatusVisibilty.NotVisible;
             this.VarTransmitPGN.TabIndex = 0;
             this.VarTransmitPGN.Text = "#TransmitPGN#";
             this.VarTransmitPGN.UnitsValue = "#ms#";
-            this.VarTransmitPGN.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.sdkvctNoRange;
+            this.VarTransmitPGN.VariableControlType = SELBERO.BaseUI.GenericControl.enumVariableControlType.ComboBox;
             this.VarTransmitPGN.WriteValueMode = SELBERO.BaseUI.enumWriteValueMode.wvmImmediately;
             // 
             // ctrlDisplaySensorConfigurationJ1938PGN

@@ -256,7 +256,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			this.ctrlVarMeasureCycle.ShowEnumItems = enumSDKShowEnumItems.OnlyTextValue;
 			this.ctrlVarMeasureCycle.ShowToBeWrittenState = false;
 			this.ctrlVarMeasureCycle.Size = new Size(212, 26);
-			this.ctrlVarMeasureCycle.StatusVisible = enumStatusVisibilty.Never;
+			this.ctrlVarMeasureCycle.StatusVisible = enumStatusVisibilty.NotVisible;
 			this.ctrlVarMeasureCycle.TabIndex = 169;
 			this.ctrlVarMeasureCycle.Text = "#MeasureCycle#";
 			this.ctrlVarMeasureCycle.UnitsValue = "Units";

@@ -206,18 +206,4 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 
 #endregion
 	}
-
-    #region enumArrowRotation
-
-    /// <summary>
-    /// The tip points up for Rotate0 and turns clockwise in 90 degree steps: right, down, left.
-    /// </summary>
-    public enum enumArrowRotation
-    {
-        Rotate0,
-        Rotate90,
-        Rotate180,
-        Rotate270
-    }
-    #endregion
 }

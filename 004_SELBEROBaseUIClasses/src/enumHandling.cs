@@ -1,0 +1,8 @@
+namespace SELBERO.BaseUI
+{
+    public enum enumHandling
+    {
+        ReadWrite,
+        ReadOnly
+    }
+}
