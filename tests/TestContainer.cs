@@ -7,14 +7,16 @@ namespace Tests
     /// <summary>The frame's services as the tests need them: records what the DTM reports.</summary>
     public class TestContainer : IFdtContainer, IDtmEvents
     {
-        public readonly List<string> Errors = new List<string>();
+        private readonly List<string> m_Errors = new List<string>();
+        /// <summary>A copy: the DTM reports from other threads.</summary>
+        public List<string> Errors { get { lock (m_Errors) return new List<string>(m_Errors); } }
         public readonly List<string> Messages = new List<string>();
         public readonly List<int> OpenedFunctions = new List<int>();
         public readonly List<string> Prints = new List<string>();
         /// <summary>The button a message box answers with; -1 takes the default button.</summary>
         public int Answer = -1;
 
-        public void OnErrorMessage(string systemTag, string message) { lock (Errors) Errors.Add(message); }
+        public void OnErrorMessage(string systemTag, string message) { lock (m_Errors) m_Errors.Add(message); }
         public void OnPrint(string systemTag, string functionCall) { Prints.Add(functionCall); }
         public int OnMessageBox(string systemTag, string message, int type, int buttons, int defaultButton)
         {

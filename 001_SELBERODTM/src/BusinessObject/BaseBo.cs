@@ -210,7 +210,8 @@ namespace SELBERO.DTM.BusinessObject
 
         /// <summary>
         /// Compares the DTM and device values of the device variables that have a validated
-        /// command; the names that differ go into the validation variable ("" when equal).
+        /// command; the names that differ go into the validation variable ("" when equal), and
+        /// their DTM values are to be written.
         /// </summary>
         public bool ValidateOnlineOfflineData()
         {
@@ -225,6 +226,7 @@ namespace SELBERO.DTM.BusinessObject
                         if (item != null && item.IsDeviceVariable && !Equals(item.ValueObject, item.ValueObjectOnline) && !differing.Contains(item.Name))
                         {
                             differing.Add(item.Name);
+                            item.SetToBeWrittenState(true);
                         }
                     }
                 }

@@ -127,12 +127,16 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
         {
             base.OnUIItemChanged();
 
-            // Failures to open the link are swallowed so that the UI call does not throw.
+            // Failures to open the link are swallowed so that the UI call does not throw. Where
+            // the shell cannot open a link (Mono), the desktop's opener is asked.
             try
             {
                 Process.Start(m_WebLink);
             }
-            catch{}
+            catch
+            {
+                try { Process.Start("xdg-open", m_WebLink); } catch { }
+            }
         }
     }
 
