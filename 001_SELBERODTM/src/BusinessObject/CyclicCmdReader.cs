@@ -73,7 +73,12 @@ namespace SELBERO.DTM.BusinessObject
             {
                 return;
             }
-            m_Busy = m_Dtm.CommModule.TransactionRequest(m_Cmd.MakeUploadTransaction(m_Dtm.CommModule.CommunicationReference), this);
+            // Busy before the request: its answer may come back before TransactionRequest returns.
+            m_Busy = true;
+            if (!m_Dtm.CommModule.TransactionRequest(m_Cmd.MakeUploadTransaction(m_Dtm.CommModule.CommunicationReference), this))
+            {
+                m_Busy = false;
+            }
         }
 
         public void OnTransactionResponse(BaseTransactionInfo TInfo)

@@ -6,7 +6,7 @@ using SELBERO.Chart.Classes.Internal;
 namespace SELBERO.Chart.Classes
 {
 	/// <summary>
-	/// Follow: the range keeps its width and moves to a new value that lies outside it.
+	/// Follow: the range keeps its width and moves forward to a new value beyond its end.
 	/// Linear: the range spans all values of the axis' datasets and the SetRange range.
 	/// Fixed: the range stays where SetRange put it.
 	/// </summary>
@@ -56,7 +56,7 @@ namespace SELBERO.Chart.Classes
 			get { return m_ScaleMode; }
 			set
 			{
-				// Switching to Follow jumps to the newest value if it is not shown.
+				// Switching to Follow jumps to the newest value if it lies beyond the end.
 				DateTime min, max;
 				if (value == enumChartScaleMode.Follow && GetDataRange(out min, out max)) Follow(max);
 				m_ScaleMode = value;
@@ -100,9 +100,12 @@ namespace SELBERO.Chart.Classes
 			if (m_ScaleMode == enumChartScaleMode.Follow) Follow(t);
 		}
 
+		/// <summary>
+		/// Forward only: a value just before a new range (e.g. the first record) leaves the range where it starts.
+		/// </summary>
 		private void Follow(DateTime t)
 		{
-			if (t > m_MaxValue || t < m_MinValue) SetRange(t - (m_MaxValue - m_MinValue), t);
+			if (t > m_MaxValue) SetRange(t - (m_MaxValue - m_MinValue), t);
 		}
 
 		internal event EventHandler ItemChanged;

@@ -80,7 +80,10 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
         {
             string text = File.ReadAllText(filename).Replace("\r", "");
             DateTime time;
-            if (!text.Split('\n').Any(l => l.Split('|').Length >= 4 && DateTime.TryParseExact(l.Split('|')[0], "yyyy/MM/dd HH:mm:ss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None, out time)))
+            float number;
+            // A valid record as the page reads it: the time stamp, distance, velocity and signal quality.
+            if (!text.Split('\n').Select(l => l.Split('|')).Any(v => v.Length >= 4 && DateTime.TryParseExact(v[0], "yyyy/MM/dd HH:mm:ss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None, out time)
+                && v.Skip(1).Take(3).All(n => float.TryParse(n, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number))))
             {
                 m_Bo.ErrorMessage(m_Bo.GetLangStringMsg(VAR.MsgDataFileLoadErrorNoTrendInformation.ToString(), ""));
                 return false;
