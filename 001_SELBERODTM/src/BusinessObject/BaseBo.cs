@@ -111,6 +111,8 @@ namespace SELBERO.DTM.BusinessObject
             }
             DTMModule.DtmDeviceName = DeviceDescriptor.DeviceName;
             OnInitializeDataset(DeviceDescriptor);
+            // The initial values take effect as loaded ones do (e.g. what the log mode shows).
+            OnPersistentDataLoaded();
             return true;
         }
 

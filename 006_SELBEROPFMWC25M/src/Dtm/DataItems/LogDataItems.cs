@@ -13,8 +13,9 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
     /// Starts logging the live records (time, distance, velocity, signal quality) into the log
     /// file, filtered by the log mode: 0 every record, 1 one record per time interval (s),
     /// 3 when the distance leaves the tolerance, 4 when it crosses the limit in the trigger's
-    /// direction. A triggered mode also writes the Before records that came before the trigger and
-    /// the After records that follow it.
+    /// direction. Modes 1, 3 and 4 show the before / after counts: such a trigger also writes the
+    /// Before records that came before it and the After records that follow it. Going offline
+    /// ends logging.
     /// </summary>
     class DataItemLogStart : DataItem<int>
     {
@@ -23,7 +24,7 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
         private readonly Queue<string[]> m_Before = new Queue<string[]>();
         private int m_AfterLeft;
         private DateTime m_Start;
-        private DateTime m_LastLogged;
+        private DateTime m_LastTrigger;
         private float? m_Reference;
         private float? m_LastDistance;
         private bool m_LimitDone;
@@ -66,12 +67,21 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
             m_Before.Clear();
             m_AfterLeft = 0;
             m_Start = DateTime.Now;
-            m_LastLogged = DateTime.MinValue;
+            m_LastTrigger = DateTime.MinValue;
             m_Reference = null;
             m_LastDistance = null;
             m_LimitDone = false;
             m_Bo.GetDataItem(VAR.VarTrendData).OnlineItemChanged += OnRecord;
             m_Bo.GetDataItem<int>(VAR.VarLogActive).Value = 1;
+        }
+
+        public override void OnCommunicationReleased()
+        {
+            base.OnCommunicationReleased();
+            if (m_Writer != null)
+            {
+                Stop();
+            }
         }
 
         public void Stop()
@@ -97,7 +107,12 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
             switch (Setting(VAR.VarLogMode))
             {
                 case 1:
-                    log = (time - m_LastLogged).TotalSeconds >= Setting(VAR.VarLogTimeInterval);
+                    bool due = (time - m_LastTrigger).TotalSeconds >= Setting(VAR.VarLogTimeInterval);
+                    if (due)
+                    {
+                        m_LastTrigger = time;
+                    }
+                    log = Triggered(due);
                     break;
                 case 3:
                     log = Triggered(OutOfTolerance(distance));
@@ -119,7 +134,6 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
                         Write(m_Before.Dequeue());
                     }
                     Write(record);
-                    m_LastLogged = time;
                     m_Reference = Setting(VAR.VarLogToleranceMode) == 0 || m_Reference == null ? distance : m_Reference;
                 }
                 else

@@ -117,7 +117,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 
 			ctrlVarMeasureCycle.VariableName = SELBERO.PF.MWC25M.Dtm.VAR.VarTrendCycleTime.ToString();
 			ctrlVarMeasureCycle.ShowEnumItems = enumSDKShowEnumItems.OnlyTextValue;
-			ctrlVarMeasureCycle.WriteValueMode = enumWriteValueMode.None;
+			ctrlVarMeasureCycle.WriteValueMode = enumWriteValueMode.wvmImmediately;
 
 			lblDistance.VariableName = SELBERO.PF.MWC25M.Dtm.VAR.VarDistanceText.ToString();
 			lblLoggingActiveHint.VariableName = SELBERO.PF.MWC25M.Dtm.VAR.LabelLoggingActive.ToString();
@@ -228,7 +228,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			this.chkTrendSignalQuality.Text = "Signal quality";
 			this.chkTrendSignalQuality.UncheckedBackColor = Color.Empty;
 			this.chkTrendSignalQuality.UseVisualStyleBackColor = false;
-			this.chkTrendSignalQuality.WriteValueMode = enumWriteValueMode.None;
+			this.chkTrendSignalQuality.WriteValueMode = enumWriteValueMode.wvmImmediately;
 			//
 			// chkTrendVelocity
 			//
@@ -244,7 +244,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			this.chkTrendVelocity.Text = "Velocity";
 			this.chkTrendVelocity.UncheckedBackColor = Color.Empty;
 			this.chkTrendVelocity.UseVisualStyleBackColor = false;
-			this.chkTrendVelocity.WriteValueMode = enumWriteValueMode.None;
+			this.chkTrendVelocity.WriteValueMode = enumWriteValueMode.wvmImmediately;
 			//
 			// ctrlVarMeasureCycle
 			//
@@ -261,7 +261,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			this.ctrlVarMeasureCycle.Text = "#MeasureCycle#";
 			this.ctrlVarMeasureCycle.UnitsValue = "Units";
 			this.ctrlVarMeasureCycle.VariableControlType = enumVariableControlType.ComboBox;
-			this.ctrlVarMeasureCycle.WriteValueMode = enumWriteValueMode.None;
+			this.ctrlVarMeasureCycle.WriteValueMode = enumWriteValueMode.wvmImmediately;
 			//
 			// btDelete
 			//
@@ -293,7 +293,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			this.chkTrendMeasurementValue.Text = "Distance";
 			this.chkTrendMeasurementValue.UncheckedBackColor = Color.Empty;
 			this.chkTrendMeasurementValue.UseVisualStyleBackColor = false;
-			this.chkTrendMeasurementValue.WriteValueMode = enumWriteValueMode.None;
+			this.chkTrendMeasurementValue.WriteValueMode = enumWriteValueMode.wvmImmediately;
 			//
 			// btOpen
 			//
@@ -1175,6 +1175,10 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			// The flashing timer runs only while the stop button is visible. Each visibility
 			// change restarts the flashing from the highlighted image.
 			timerLoggingStop.Enabled = btLoggingStop.Visible;
+			// The hint shows over the chart when logging starts, until timerHintUnload hides it.
+			lblLoggingActiveHint.Visible = btLoggingStop.Visible;
+			lblLoggingActiveHint.BringToFront();
+			timerHintUnload.Enabled = btLoggingStop.Visible;
 		}
 
 
