@@ -1,6 +1,13 @@
+using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Windows.Forms;
+using CodeWrights.JobManager;
 using Jigfdt.Fdt100;
 using SELBERO.PF.MWC25M.Dtm;
+
+// The DTM's job context is one for the process: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Tests
 {
@@ -24,6 +31,26 @@ namespace Tests
             return Answer >= 0 ? Answer : defaultButton;
         }
         public void OnOpenFunction(string systemTag, int functionId, bool modal) { OpenedFunctions.Add(functionId); }
+
+        /// <summary>
+        /// Runs the DTM's jobs on this thread while a test pumps it (Application.DoEvents), as the
+        /// frame runs them on its window's thread; disposing puts them back on the pool.
+        /// </summary>
+        public static IDisposable JobsOnThisThread()
+        {
+            return new ThreadJobs();
+        }
+        private class ThreadJobs : SynchronizationContext, IDisposable
+        {
+            private readonly Control m_Control = new Control();
+            public ThreadJobs()
+            {
+                m_Control.Handle.ToInt64();
+                clsAsyncJob.SetContext(this);
+            }
+            public override void Post(SendOrPostCallback d, object state) { m_Control.BeginInvoke(d, state); }
+            public void Dispose() { clsAsyncJob.SetContext(null); }
+        }
 
         /// <summary>A DTM started by the frame for the shipped device.</summary>
         public static DtmMain StartDtm(TestContainer container)

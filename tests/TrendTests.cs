@@ -71,6 +71,13 @@ namespace Tests
         [Fact]
         public void J7_ObserveLiveTrendSaveDisconnectAndOpen()
         {
+            using (TestContainer.JobsOnThisThread())
+            {
+                ObserveLiveTrendSaveDisconnectAndOpen();
+            }
+        }
+        private void ObserveLiveTrendSaveDisconnectAndOpen()
+        {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
             var page = OpenObserve(dtm);

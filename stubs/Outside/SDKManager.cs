@@ -93,7 +93,10 @@ namespace XPComponent.CustomSDK1Manager
             return true;
         }
 
-        /// <summary>Reports one attribute of one data object to its attached callbacks.</summary>
+        /// <summary>
+    /// Reports one attribute of one data object to its attached callbacks, on the attaching thread
+    /// (through its SynchronizationContext when the change comes from another thread).
+    /// </summary>
         private class AttributeObserver : ISDKObserver
         {
             private readonly CWGenericDataType m_Object;
@@ -106,6 +109,7 @@ namespace XPComponent.CustomSDK1Manager
                 public int HObserver;
                 public ISDKObserverCallback Callback;
                 public SynchronizationContext Context;
+                public int ThreadId;
                 public Action<CWGenericDataType, CWObjectAttribute> Handler;
             }
 
@@ -118,7 +122,7 @@ namespace XPComponent.CustomSDK1Manager
             public int Attach(int hObserver, ISDKObserverCallback callback)
             {
                 int handle = Interlocked.Increment(ref s_Handle);
-                m_Entries[handle] = new Entry { HObserver = hObserver, Callback = callback, Context = SynchronizationContext.Current };
+                m_Entries[handle] = new Entry { HObserver = hObserver, Callback = callback, Context = SynchronizationContext.Current, ThreadId = Thread.CurrentThread.ManagedThreadId };
                 return handle;
             }
             public void Enable(int handle)
@@ -132,7 +136,7 @@ namespace XPComponent.CustomSDK1Manager
                 {
                     if (attribute == Watched())
                     {
-                        if (e.Context != null && SynchronizationContext.Current != e.Context)
+                        if (e.Context != null && Thread.CurrentThread.ManagedThreadId != e.ThreadId)
                         {
                             e.Context.Post(_ => Report(e), null);
                         }
