@@ -69,12 +69,19 @@ namespace SELBERO.DTM.BusinessObject
 
         private void Read()
         {
-            if (m_Timer == null || !m_Enabled || m_Busy || !m_Dtm.CommModule.IsConnected)
+            if (m_Timer == null || !m_Enabled || !m_Dtm.CommModule.IsConnected)
             {
                 return;
             }
             // Busy before the request: its answer may come back before TransactionRequest returns.
-            m_Busy = true;
+            lock (m_Cmd)
+            {
+                if (m_Busy)
+                {
+                    return;
+                }
+                m_Busy = true;
+            }
             if (!m_Dtm.CommModule.TransactionRequest(m_Cmd.MakeUploadTransaction(m_Dtm.CommModule.CommunicationReference), this))
             {
                 m_Busy = false;

@@ -15,6 +15,8 @@ namespace SELBERO.DTM.General
     public class ExportImportDeviceData
     {
         private readonly BaseBo m_Bo;
+        /// <summary>The dialogs start in the user's documents (a folder that exists on every platform).</summary>
+        private static readonly string CDEFAULTFOLDER = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
 
         public ExportImportDeviceData(BaseBo bo)
         {
@@ -41,7 +43,7 @@ namespace SELBERO.DTM.General
         /// <summary>Asks for the file, then saves.</summary>
         public void ExportToFile(string variablename)
         {
-            using (var dialog = new SaveFileDialog { Filter = "CSV (*.csv)|*.csv|*.*|*.*", DefaultExt = "csv" })
+            using (var dialog = new SaveFileDialog { Filter = "CSV (*.csv)|*.csv|*.*|*.*", DefaultExt = "csv", InitialDirectory = CDEFAULTFOLDER })
             {
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
@@ -58,7 +60,7 @@ namespace SELBERO.DTM.General
         /// <summary>Asks for the file, then loads.</summary>
         public bool ImportFromFile(string variablename, string requiredvariable, string errormessage)
         {
-            using (var dialog = new OpenFileDialog { Filter = "CSV (*.csv)|*.csv|*.*|*.*" })
+            using (var dialog = new OpenFileDialog { Filter = "CSV (*.csv)|*.csv|*.*|*.*", InitialDirectory = CDEFAULTFOLDER })
             {
                 return dialog.ShowDialog() == DialogResult.OK && ImportFromFile(dialog.FileName, variablename, requiredvariable, errormessage);
             }

@@ -28,7 +28,7 @@ namespace SELBERO.PF.MWC25M.UI
             const enumTileItemValueType text = enumTileItemValueType.Label | enumTileItemValueType.ValueEnum;
             const enumTileItemValueType row = text | enumTileItemValueType.Unit;
 
-            itemlist.Add(new clsDisplayItem(VAR.DisplaySensorInformation.ToString(), enumTreeSymbol.SensorInformation));
+            itemlist.Add(new clsDisplayItem(VAR.DisplaySensorInformation.ToString(), enumTreeSymbol.SensorInformation, typeof(ctrlDisplaySensorInformation)));
 
             var configuration = new clsDisplayItem(VAR.LabelConfiguration.ToString(), enumTreeSymbol.Configuration);
             var sensorconfiguration = configuration.AddChild(new clsDisplayItem(VAR.LabelSensorConfiguration.ToString(), enumTreeSymbol.SensorConfiguration) { ShowChildrenAsTabs = true })
@@ -41,16 +41,16 @@ namespace SELBERO.PF.MWC25M.UI
             sensorconfiguration.AddChild(new clsDisplayItem(VAR.DisplaySensorConfigurationConfiguration.ToString(), enumTreeSymbol.None, typeof(ctrlDisplaySensorConfigurationConfiguration)));
             itemlist.Add(configuration);
 
-            itemlist.Add(new clsDisplayItem(VAR.DisplaySensorAnalysis.ToString(), enumTreeSymbol.Analysis));
+            itemlist.Add(new clsDisplayItem(VAR.DisplaySensorAnalysis.ToString(), enumTreeSymbol.Analysis, typeof(ctrlDisplaySensorAnalysis)));
             itemlist.Add(new clsDisplayItem(VAR.DisplaySensorObservationTrend.ToString(), enumTreeSymbol.Observe, typeof(ctrlDisplaySensorObservationTrend)));
-            itemlist.Add(new clsDisplayItem(VAR.DisplaySensorService.ToString(), enumTreeSymbol.Maintanance));
+            itemlist.Add(new clsDisplayItem(VAR.DisplaySensorService.ToString(), enumTreeSymbol.Maintanance, typeof(ctrlDisplaySensorService)));
 
             var information = new clsDisplayItem(VAR.DisplayInformation.ToString(), enumTreeSymbol.Information);
-            information.AddChild(new clsDisplayItem(VAR.DisplayInformationJ1939.ToString(), enumTreeSymbol.None))
+            information.AddChild(new clsDisplayItem(VAR.DisplayInformationJ1939.ToString(), enumTreeSymbol.None, typeof(ctrlDisplayInformationJ1939)))
                 .AddTileDescription(VAR.VarJ1939VendorId.ToString(), enumDataset.Online, text)
                 .AddTileDescription(VAR.VarJ1939ProductCode.ToString(), enumDataset.Online, text)
                 .AddTileDescription(VAR.VarJ1939SerialNumber.ToString(), enumDataset.Online, text);
-            information.AddChild(new clsDisplayItem(VAR.DisplayInformationAbout.ToString(), enumTreeSymbol.None))
+            information.AddChild(new clsDisplayItem(VAR.DisplayInformationAbout.ToString(), enumTreeSymbol.None, typeof(ctrlDisplayInformationAbout)))
                 .AddTileDescription(VAR.VarDeviceGroup.ToString(), enumDataset.Variable, text)
                 .AddTileDescription(VAR.VarDtmVersion.ToString(), enumDataset.Variable, text)
                 .AddTileDescription(VAR.VarDtmBuildDate.ToString(), enumDataset.Variable, text);
