@@ -12,6 +12,7 @@ using SELBERO.PF.MWC25M.Dtm.Cmds;
 using SELBERO.PROTOCOL.CAN.Cmds;
 using SELBERO.PROTOCOL.CAN.Communication;
 using Xunit;
+using static Tests.TestContainer;
 
 namespace Tests
 {
@@ -21,11 +22,6 @@ namespace Tests
         private const string J1939 = "DFD23F87-1FFD-445E-90E0-E0BDB6E480D2";
         private const string ScanXml = "<FDT xmlns=\"x-schema:FDTScanSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><ScanMode fdt:busCategory=\"{0}\"/></FDT>";
 
-        private static void Wait(Func<bool> done, string what)
-        {
-            for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(50);
-            Assert.True(done(), "timed out: " + what);
-        }
         private static string Online(DtmMain dtm, VAR var) { return Convert.ToString(dtm.BOModule.GetDataItem(var).ValueObjectOnline); }
 
         // A DTM connected to a sensor, online and with the connect upload through.

@@ -16,28 +16,20 @@ using SELBERO.PF.MWC25M.Dtm.DataItems;
 using SELBERO.PF.MWC25M.UI.Controls;
 using SELBERO.PF.MWC25M.UI.Display;
 using Xunit;
+using static Tests.TestContainer;
 
 namespace Tests
 {
     // J9: the Analysis page samples, shows, saves and loads the sensor's echoes.
     public class EchoTests
     {
-        private static void Pump(Func<bool> done, string what)
-        {
-            for (int i = 0; i < 250 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
-            Assert.True(done(), "timed out: " + what);
-        }
-        private static IEnumerable<T> Find<T>(Control root) where T : Control
-        {
-            return root.Controls.Cast<Control>().SelectMany(c => Find<T>(c).Concat(c is T ? new[] { (T)c } : new T[0]));
-        }
         private static BaseButton Button(Control page, VAR var) { return Find<BaseButton>(page).Single(b => b.VariableName == var.ToString()); }
         private static void Invoke(object target, Type type, string method, object arg) { type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new[] { arg }); }
         private static DtmBo Connect(DtmMain dtm, MWC25MSensor sensor)
         {
             ((IDtm)dtm).SetCommunication(CanChannel.Create(sensor));
             Assert.True(((IDtm)dtm).ConnectRequest());
-            Pump(() => dtm.BOModule.IsOnline, "online");
+            Wait(() => dtm.BOModule.IsOnline, "online");
             return (DtmBo)dtm.BOModule;
         }
         // Save / Load: the file name typed into the dialog and confirmed.
@@ -86,7 +78,7 @@ namespace Tests
             sensor.Accessed += a => { if (a.StartsWith("Read 0x4100/31 =")) Interlocked.Increment(ref reads); };
             var bo = Connect(dtm, sensor);
             var reader = bo.CyclicEchoArrayReader;
-            Pump(() => start.Enabled, "online");
+            Wait(() => start.Enabled, "online");
             for (int m = 0; m <= 2; m++)
             {
                 mode.SelectedIndex = m;
@@ -97,7 +89,7 @@ namespace Tests
                 if (m < 2)
                 {
                     // the mode's count of reads, then the reader stops
-                    Pump(() => !reader.Enabled && start.Visible && page.SampleCount > 0, "mode " + m);
+                    Wait(() => !reader.Enabled && start.Visible && page.SampleCount > 0, "mode " + m);
                     Thread.Sleep(100);
                     Assert.Equal(m == 0 ? 1 : 50, reads);
                     Assert.InRange(page.SampleCount, 1, reads);
@@ -105,13 +97,13 @@ namespace Tests
                 }
             }
             // continuous: Stop shows, sampling goes on until Stop / disconnect
-            Pump(() => stop.Visible && !start.Visible && page.SampleCount > 60, "continuous");
+            Wait(() => stop.Visible && !start.Visible && page.SampleCount > 60, "continuous");
             stop.PerformClick();
-            Pump(() => !reader.Enabled && start.Visible && !stop.Visible, "stopped");
+            Wait(() => !reader.Enabled && start.Visible && !stop.Visible, "stopped");
             start.PerformClick();
-            Pump(() => page.SampleCount > 5, "again");
+            Wait(() => page.SampleCount > 5, "again");
             ((IDtm)dtm).PrepareToReleaseCommunication();
-            Pump(() => !bo.IsOnline && !reader.Enabled && start.Visible && !stop.Visible, "disconnect");
+            Wait(() => !bo.IsOnline && !reader.Enabled && start.Visible && !stop.Visible, "disconnect");
 
             // accumulated per echo, with min .. max amplitude
             int samples = page.SampleCount;
@@ -124,7 +116,7 @@ namespace Tests
             EchoInfoCalc selected = page.EchoList[int.Parse(bo.GetDataItem<string>(VAR.VarSelectedEchoIndex).Value) - 1];
             Assert.InRange(Math.Abs(page.XPos(selected.Distance) - x), 0, 6);
             Assert.StartsWith(selected.Velocity + " " + selected.Amplitude, bo.GetDataItem<string>(VAR.VarSelectedEchoFrequency).Value + " " + bo.GetDataItem<string>(VAR.VarSelectedEchoAmpltude).Value);
-            Pump(() => Find<BaseLabel>(page).Any(l => l.Text == selected.Distance.ToString()), "shown");
+            Wait(() => Find<BaseLabel>(page).Any(l => l.Text == selected.Distance.ToString()), "shown");
 
             // Save writes the echo data and clears it; Load shows it again
             string file = Path.GetTempPath() + Guid.NewGuid() + ".csv";
@@ -132,15 +124,15 @@ namespace Tests
             string saved = shown();
             ClickWithFile(Button(page, VAR.ButtonEchoSaveFile), file);
             Assert.StartsWith("VarEchoArray;", File.ReadAllText(file));
-            Pump(() => page.SampleCount == 0 && page.EchoList.Count == 0 && load.Enabled, "cleared");
+            Wait(() => page.SampleCount == 0 && page.EchoList.Count == 0 && load.Enabled, "cleared");
             ClickWithFile(load, file);
-            Pump(() => page.SampleCount == samples, "loaded");
+            Wait(() => page.SampleCount == samples, "loaded");
             Assert.Equal(saved, shown());
 
             File.WriteAllText(file, "VarDistance;1\n");
             ClickWithFile(load, file);
             Assert.Contains("The file contains no echo data.", c.Errors);
-            Pump(() => page.SampleCount == 0, "not loaded");
+            Wait(() => page.SampleCount == 0, "not loaded");
             File.Delete(file);
             form.Dispose();
         }

@@ -15,17 +15,13 @@ using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.MWC25M.Dtm;
 using SELBERO.PF.MWC25M.UI.Controls;
 using Xunit;
+using static Tests.TestContainer;
 
 namespace Tests
 {
     // Validation dialog, Service, Information and About pages, data file, print and help.
     public class InfoServiceTests
     {
-        private static void Wait(Func<bool> done, string what)
-        {
-            for (int i = 0; i < 200 && !done(); i++) { Application.DoEvents(); Thread.Sleep(25); }
-            Assert.True(done(), "timed out: " + what);
-        }
         private static DataItem<T> Item<T>(DtmMain dtm, VAR var) { return dtm.BOModule.GetDataItem<T>(var); }
         private static DtmMain Connect(TestContainer c, MWC25MSensor sensor, Action<DtmMain> beforeConnect = null)
         {
@@ -58,14 +54,6 @@ namespace Tests
             foreach (string caption in path.Skip(1)) item = item.VisibleChildList.Single(i => i.Caption == caption);
             ctrl.ShowDisplay(item);
             return ctrl;
-        }
-        private static IEnumerable<T> Find<T>(Control root) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T) yield return (T)c;
-                foreach (T t in Find<T>(c)) yield return t;
-            }
         }
         private static void Click(Control root, string name) { Find<Button>(root).Single(b => b.Name == name).PerformClick(); }
         private static string[] Values(Control root, params VAR[] vars)

@@ -15,6 +15,7 @@ using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.MWC25M.Dtm;
 using SELBERO.PF.MWC25M.UI.Controls;
 using Xunit;
+using static Tests.TestContainer;
 
 namespace Tests
 {
@@ -41,11 +42,6 @@ namespace Tests
         }
         private static void Press(DtmMain dtm, VAR var) { dtm.BOModule.GetDataItem(var).OnUIItemChanged(); }
         private static int Active(DtmMain dtm) { return dtm.BOModule.GetDataItem<int>(VAR.VarLogActive).Value; }
-        private static void Pump(Func<bool> done)
-        {
-            for (int i = 0; i < 500 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
-            Assert.True(done());
-        }
 
         // Created by its ProgId in a shown window and initialised, as the frame does.
         private static Control Open(DtmMain dtm, string progid, int functionid)
@@ -59,14 +55,6 @@ namespace Tests
             Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, functionid));
             form.Show();
             return ctrl;
-        }
-        private static IEnumerable<T> Find<T>(Control root) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T) yield return (T)c;
-                foreach (T t in Find<T>(c)) yield return t;
-            }
         }
         private static BaseButton Button(Control root, VAR var) { return Find<BaseButton>(root).Single(b => b.VariableName == var.ToString()); }
         private static ctrlDTMVariableControl Field(Control root, VAR var) { return Find<ctrlDTMVariableControl>(root).Single(v => v.VariableName == var.ToString()); }
@@ -101,7 +89,7 @@ namespace Tests
             var dtm = TestContainer.StartDtm(c);
             ((IDtm)dtm).SetCommunication(CanChannel.Create(new MWC25MSensor()));
             Assert.True(((IDtm)dtm).ConnectRequest());
-            Pump(() => dtm.BOModule.IsOnline);
+            Wait(() => dtm.BOModule.IsOnline);
             var tree = (ctrlBaseContainerWithTree)Open(dtm, DtmConsts.CGUI_PROGID_CONFIGURATION, 100);
             tree.ShowDisplay(tree.DisplayItemList.Single(i => i.Caption == "Observe"));
             Control page = tree.DisplayControl;
@@ -117,7 +105,7 @@ namespace Tests
             Enter(dialog, VAR.VarLogTimeInterval, "1");
             Form form = dialog.FindForm();
             Button(dialog, VAR.ButtonLogOK).PerformClick();
-            Pump(() => form.IsDisposed);
+            Wait(() => form.IsDisposed);
 
             BaseButton stop = Button(page, VAR.ButtonLogStop);
             int records = 0;
@@ -127,7 +115,7 @@ namespace Tests
             Assert.True(stop.Visible);
             Assert.True(((Label)Private(page, "lblLoggingActiveHint")).Visible);
             Assert.True(Flashing(page));
-            Pump(() => records >= 5);
+            Wait(() => records >= 5);
             stop.PerformClick();
             Assert.Equal(0, Active(dtm));
             Assert.True(Button(page, VAR.ButtonLogStart).Visible);

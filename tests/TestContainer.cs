@@ -52,6 +52,21 @@ namespace Tests
             public void Dispose() { clsAsyncJob.SetContext(null); }
         }
 
+        /// <summary>Waits for done while the thread's window messages (and posted jobs) run.</summary>
+        public static void Wait(Func<bool> done, string what = "")
+        {
+            for (int i = 0; i < 500 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
+            Xunit.Assert.True(done(), "timed out: " + what);
+        }
+        public static IEnumerable<T> Find<T>(Control root) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                if (c is T) yield return (T)c;
+                foreach (T t in Find<T>(c)) yield return t;
+            }
+        }
+
         /// <summary>A DTM started by the frame for the shipped device.</summary>
         public static DtmMain StartDtm(TestContainer container)
         {

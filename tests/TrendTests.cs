@@ -21,6 +21,7 @@ using SELBERO.PF.MWC25M.Dtm.DataItems;
 using SELBERO.PF.MWC25M.UI.Controls;
 using SELBERO.PF.MWC25M.UI.Display;
 using Xunit;
+using static Tests.TestContainer;
 
 namespace Tests
 {
@@ -30,19 +31,6 @@ namespace Tests
         private const string CFORMAT = "yyyy/MM/dd HH:mm:ss.fff";
         private const BindingFlags CPRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        private static void Wait(Func<bool> done, string what)
-        {
-            for (int i = 0; i < 500 && !done(); i++) { Application.DoEvents(); Thread.Sleep(20); }
-            Assert.True(done(), "timed out: " + what);
-        }
-        private static IEnumerable<T> Find<T>(Control root) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T) yield return (T)c;
-                foreach (T t in Find<T>(c)) yield return t;
-            }
-        }
         private static void Raise(Control c, string method, EventArgs e) { c.GetType().GetMethod(method, CPRIVATE, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e }); }
 
         // The configuration window as the frame opens it, showing the Observe page.

@@ -19,6 +19,7 @@ using SELBERO.PF.BaseUi.UI.Display;
 using SELBERO.PF.MWC25M.Dtm;
 using SELBERO.PF.MWC25M.UI.Controls;
 using Xunit;
+using static Tests.TestContainer;
 
 namespace Tests
 {
@@ -37,14 +38,6 @@ namespace Tests
             Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, 100));
             form.Show();
             return ctrl;
-        }
-        private static IEnumerable<T> Find<T>(Control root) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T) yield return (T)c;
-                foreach (T t in Find<T>(c)) yield return t;
-            }
         }
         private static clsDisplayItem Item(ctrlBaseContainerWithTree ctrl, string caption)
         {
