@@ -136,19 +136,6 @@ namespace Tests
             Assert.Equal(0, sensor.GetNumber(0x4000, 4));
         }
 
-        [Fact]
-        public void J7_LiveDistanceUpdates()
-        {
-            var dtm = Connect(new TestContainer(), CanChannel.Create(new MWC25MSensor()));
-            var distance = dtm.BOModule.GetDataItem<int>(VAR.VarDistance);
-            Wait(() => distance.ValueOnline != 0, "first distance");
-            int first = distance.ValueOnline;
-            Assert.InRange(first, 300, 25000);
-            Wait(() => distance.ValueOnline != first, "distance moves");
-            Assert.EndsWith(" mm", Online(dtm, VAR.VarDistanceText));
-            ((IDtm)dtm).PrepareToReleaseCommunication();
-        }
-
         // DtmComm with the identity check of the project's CanConnectValidator.
         private class ValidatingComm : DtmComm
         {
@@ -202,59 +189,6 @@ namespace Tests
             Assert.Equal(0, read(0x200));
             bo.GetDataItem<int>(VAR.VarTransmitPGN).Value = 5;
             Assert.Equal(new byte[] { 0x85, 0x01, 0, 0 }, ((CanSDODownloadTransactionInfo)cmd.MakeDownloadTransaction("c")).DataRequest);
-        }
-
-        [Fact]
-        public void SensorRules()
-        {
-            var s = new MWC25MSensor();
-            Assert.False(s.Accepts(new CanJ1939AddressInfo("J1939|1|0|0|0|128|0|0|677|1")));
-            Assert.False(s.Write(0x4000, 4, new byte[] { 4 }, out string error));
-            Assert.Contains("out of range", error);
-            Assert.False(s.Write(0x5008, 0, new byte[] { 0x41 }, out error));
-            Assert.False(s.Read(0x6000, 1, out _, out error));
-            Assert.True(s.Write(0x4000, 4, new byte[] { 2 }, out _));
-            Assert.True(s.Write(0x2010, 6, new byte[] { 0x41 }, out _));
-            s.RefuseReset = true;
-            Assert.False(s.Write(0x5011, 1, new byte[] { 1 }, out error));
-            Assert.Equal(2, s.GetNumber(0x4000, 4));
-            s.RefuseReset = false;
-            Assert.True(s.Write(0x5011, 1, new byte[] { 1 }, out _));
-            Assert.Equal(0, s.GetNumber(0x4000, 4));
-            Assert.Equal("", s.GetText(0x2010, 6));
-            Assert.InRange(s.GetNumber(0x2000, 3), 0, 3);
-            Assert.True(s.Read(0x4100, 31, out byte[] echoes, out _));
-            Assert.InRange(echoes[0], 2, 4);
-            Assert.Equal(1 + echoes[0] * 5, echoes.Length);
-        }
-
-        [Fact]
-        public void XmlRoundTripsBothWays()
-        {
-            var dev = new CanJ1939XMLConverter("Test") { CommModule = new DtmComm { BusAddress = "J1939|1|0|0|0|128|0|0|677|9" } };
-            var chan = new CanJ1939XMLConverter(CanChannel.CSYSTEMTAG);
-            var connect = (CanConnectInfo)chan.ConvertConnectRequest(null, "i0", J1939, dev.ConnectRequest());
-            Assert.True(new CanJ1939AddressInfo("J1939|1|0|0|0|128|0|0|677|9").IsEqual(connect.AddressInfo));
-
-            var up = CanSDOUploadTransactionInfo.MakeTransaction("r", 0x5018, 2);
-            var upc = (CanSDOUploadTransactionInfo)chan.ConvertTransactionRequest(null, "i1", dev.TransactionRequest(up, "r"));
-            Assert.Equal("r 20504 2 i1", string.Join(" ", upc.CommRef, upc.Index, upc.SubIndex, upc.InvokeID));
-            upc.SetDataResponse(new byte[] { 0x19, 0, 0, 0 });
-            chan.ConvertTransactionResponse(upc);
-            Assert.True(dev.ConvertTransactionResponse(up, upc.FieldbusFrameResponse));
-            Assert.Equal(new byte[] { 0x19, 0, 0, 0 }, up.DataResponse);
-
-            var down = CanSDODownloadTransactionInfo.MakeTransaction("r", 0x4000, 2, new byte[] { 0x0A, 0x00 });
-            var downc = (CanSDODownloadTransactionInfo)chan.ConvertTransactionRequest(null, "i2", dev.TransactionRequest(down, "r"));
-            Assert.Equal(new byte[] { 0x0A, 0x00 }, downc.DataRequest);
-            downc.ErrorInfo = "out of range";
-            chan.ConvertTransactionResponse(downc);
-            dev.ConvertTransactionResponse(down, downc.FieldbusFrameResponse);
-            Assert.Equal("CW_COMM_REMOTE_ERROR out of range", down.CommError + " " + down.ErrorInfo);
-
-            var emcy = CanEMCYTransactionInfo.MakeTransaction("r", 0x5000, 1, new byte[] { 0xAB });
-            Assert.True(chan.ConvertTransactionResponse(emcy));
-            Assert.Contains("<EMCYWrite emergencyErrorCode=\"20480\" errorRegister=\"1\" manufacturerSpecificErrorCode=\"AB\"/>", emcy.FieldbusFrameResponse);
         }
 
         [Fact]

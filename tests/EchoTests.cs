@@ -24,29 +24,13 @@ namespace Tests
     public class EchoTests
     {
         private static BaseButton Button(Control page, VAR var) { return Find<BaseButton>(page).Single(b => b.VariableName == var.ToString()); }
-        private static void Invoke(object target, Type type, string method, object arg) { type.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new[] { arg }); }
+        private static int Samples(Control page) { return int.Parse(page.Controls.Find("lblSampleCountValue", true).Single().Text); }
         private static DtmBo Connect(DtmMain dtm, MWC25MSensor sensor)
         {
             ((IDtm)dtm).SetCommunication(CanChannel.Create(sensor));
             Assert.True(((IDtm)dtm).ConnectRequest());
             Wait(() => dtm.BOModule.IsOnline, "online");
             return (DtmBo)dtm.BOModule;
-        }
-        // Save / Load: the file name typed into the dialog and confirmed.
-        private static void ClickWithFile(Button button, string file)
-        {
-            var timer = new System.Windows.Forms.Timer { Interval = 200 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
-                if (dialog == null) return;
-                timer.Stop();
-                dialog.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = file;
-                ((Button)dialog.AcceptButton).PerformClick();
-            };
-            timer.Start();
-            button.PerformClick();
-            timer.Dispose();
         }
 
         [Fact]
@@ -61,14 +45,8 @@ namespace Tests
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
-            var ctrl = (ctrlBaseContainerWithTree)Activator.CreateInstance(typeof(DtmMain).Assembly.GetType("SELBERO.PF.MWC25M.UI.ctrlConfiguration"));
-            var form = new Form { Size = new System.Drawing.Size(1000, 700) };
-            form.Controls.Add(ctrl);
-            ctrl.Dock = DockStyle.Fill;
-            Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, 100));
-            form.Show();
-            ctrl.ShowDisplay(ctrl.DisplayItemList.Single(i => i.Caption == "Analysis"));
-            var page = Find<ctrlDisplaySensorAnalysis>(ctrl).Single();
+            var ctrl = OpenConfiguration(dtm);
+            var page = (ctrlDisplaySensorAnalysis)Show(ctrl, "Analysis");
             Assert.Equal("html\\DisplaySensorAnalysis.html", ctrl.HelpContextId);
             BaseButton start = Button(page, VAR.ButtonEchoSampleStart), stop = Button(page, VAR.ButtonEchoSampleStop), load = Button(page, VAR.ButtonEchoLoadFile);
             ComboBox mode = Find<ctrlDTMVariableControl>(page).Single().Controls.OfType<ComboBox>().Single();
@@ -82,63 +60,62 @@ namespace Tests
             for (int m = 0; m <= 2; m++)
             {
                 mode.SelectedIndex = m;
-                Invoke(mode, typeof(ComboBox), "OnSelectionChangeCommitted", EventArgs.Empty);
+                Raise(mode, "OnSelectionChangeCommitted", EventArgs.Empty);
                 Assert.Equal(m, bo.GetDataItem<int>(VAR.VarEchoSampleMode).Value);
                 reads = 0;
                 start.PerformClick();
                 if (m < 2)
                 {
                     // the mode's count of reads, then the reader stops
-                    Wait(() => !reader.Enabled && start.Visible && page.SampleCount > 0, "mode " + m);
+                    Wait(() => !reader.Enabled && start.Visible && Samples(page) > 0, "mode " + m);
                     Thread.Sleep(100);
                     Assert.Equal(m == 0 ? 1 : 50, reads);
-                    Assert.InRange(page.SampleCount, 1, reads);
+                    Assert.InRange(Samples(page), 1, reads);
                     Assert.InRange(new EchoArray(bo.GetDataItem<string>(VAR.VarEchoArray).ValueOnline).EchoList.Count, 2, 4);
                 }
             }
             // continuous: Stop shows, sampling goes on until Stop / disconnect
-            Wait(() => stop.Visible && !start.Visible && page.SampleCount > 60, "continuous");
+            Wait(() => stop.Visible && !start.Visible && Samples(page) > 60, "continuous");
             stop.PerformClick();
             Wait(() => !reader.Enabled && start.Visible && !stop.Visible, "stopped");
             start.PerformClick();
-            Wait(() => page.SampleCount > 5, "again");
+            Wait(() => Samples(page) > 5, "again");
             ((IDtm)dtm).PrepareToReleaseCommunication();
             Wait(() => !bo.IsOnline && !reader.Enabled && start.Visible && !stop.Visible, "disconnect");
 
-            // accumulated per echo, with min .. max amplitude
-            int samples = page.SampleCount;
-            Assert.InRange(page.EchoList.Sum(e => e.EchoInfoCount), 2 * samples, 4 * samples);
-            Assert.Contains(page.EchoList, e => e.EchoInfoCount > 1 && e.MinAmplitude < e.MaxAmplitude);
-
-            // a click next to an echo shows its values
-            int x = (int)Math.Round(page.XPos(page.EchoList.Last().Distance));
-            Invoke(Find<PictureBox>(page).Single(), typeof(Control), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, x, 50, 0));
-            EchoInfoCalc selected = page.EchoList[int.Parse(bo.GetDataItem<string>(VAR.VarSelectedEchoIndex).Value) - 1];
-            Assert.InRange(Math.Abs(page.XPos(selected.Distance) - x), 0, 6);
-            Assert.StartsWith(selected.Velocity + " " + selected.Amplitude, bo.GetDataItem<string>(VAR.VarSelectedEchoFrequency).Value + " " + bo.GetDataItem<string>(VAR.VarSelectedEchoAmpltude).Value);
-            Wait(() => Find<BaseLabel>(page).Any(l => l.Text == selected.Distance.ToString()), "shown");
-
-            // Save writes the echo data and clears it; Load shows it again
+            // Save writes the samples shown and clears them; Load shows them again
+            int samples = Samples(page);
             string file = Path.GetTempPath() + Guid.NewGuid() + ".csv";
-            Func<string> shown = () => string.Join(";", page.EchoList.Select(e => e.Distance + " " + e.MinAmplitude + " " + e.MaxAmplitude));
-            string saved = shown();
             ClickWithFile(Button(page, VAR.ButtonEchoSaveFile), file);
-            Assert.StartsWith("VarEchoArray;", File.ReadAllText(file));
-            Wait(() => page.SampleCount == 0 && page.EchoList.Count == 0 && load.Enabled, "cleared");
+            string saved = File.ReadAllText(file);
+            Assert.StartsWith("VarEchoArray;", saved);
+            Wait(() => Samples(page) == 0 && load.Enabled, "cleared");
             ClickWithFile(load, file);
-            Wait(() => page.SampleCount == samples, "loaded");
-            Assert.Equal(saved, shown());
+            Wait(() => Samples(page) == samples, "loaded");
+
+            // a click next to a saved echo selects it and shows its values; echoes of several samples
+            // are one, its amplitude shown with min .. max
+            var amplitudes = new List<string>();
+            foreach (EchoInfo echo in ctrlDisplaySensorAnalysis.ParseSamples(saved.Split(';')[1].Trim()).SelectMany(s => s.EchoList))
+            {
+                float x = page.XPos(echo.Distance);
+                Raise(Find<PictureBox>(page).Single(), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, (int)Math.Round(x), 50, 0));
+                Assert.InRange(Math.Abs(page.XPos(int.Parse(bo.GetDataItem<string>(VAR.VarSelectedEchoDistance).Value)) - x), 0, 7);
+                amplitudes.Add(bo.GetDataItem<string>(VAR.VarSelectedEchoAmpltude).Value);
+            }
+            Assert.Contains(amplitudes, a => a.Contains(" .. "));
+            Wait(() => Find<BaseLabel>(page).Any(l => l.Text == amplitudes.Last()), "shown");
 
             File.WriteAllText(file, "VarDistance;1\n");
             ClickWithFile(load, file);
             Assert.Contains("The file contains no echo data.", c.Errors);
-            Wait(() => page.SampleCount == 0, "not loaded");
+            Wait(() => Samples(page) == 0, "not loaded");
             File.Delete(file);
-            form.Dispose();
+            ctrl.FindForm().Dispose();
         }
 
         [Fact]
-        public void J9_EchoArrayParsingAccumulationAndFileRoundTrip()
+        public void J9_EchoArrayParsingAndAccumulation()
         {
             var array = new EchoArray("2|100|0.5|30|200|-7|12");
             Assert.Equal("100 0.5 30|200 -7 12", string.Join("|", array.EchoList.Select(e => e.Distance + " " + e.Velocity + " " + e.Amplitude)));
@@ -151,22 +128,6 @@ namespace Tests
             calc.AddEchoInfo(new EchoArray("1|110|2|50").EchoList[0]);
             calc.AddEchoInfo(new EchoArray("1|90|3|10").EchoList[0]);
             Assert.Equal("100 10 50 10 3 3", string.Join(" ", calc.Distance, calc.MinAmplitude, calc.MaxAmplitude, calc.Amplitude, calc.Velocity, calc.EchoInfoCount));
-
-            // export / import of the echo data
-            var c = new TestContainer();
-            var bo = TestContainer.StartDtm(c).BOModule;
-            var echo = bo.GetDataItem<string>(VAR.VarEchoArray);
-            echo.Value = "1|100|0|30|";
-            string file = Path.GetTempFileName();
-            var helper = new ExportImportDeviceData(bo);
-            helper.ExportToFile(file, enumExportType.Csv, "VarEchoArray");
-            Assert.Equal("VarEchoArray;1|100|0|30|", File.ReadAllText(file).Trim());
-            echo.Value = "";
-            Assert.True(helper.ImportFromFile(file, "VarEchoArray", "VarEchoArray", "no echo"));
-            File.WriteAllText(file, "VarDistance;5");
-            Assert.False(helper.ImportFromFile(file, "VarEchoArray", "VarEchoArray", "no echo"));
-            Assert.Equal("no echo|1|100|0|30|", string.Join("|", c.Errors) + "|" + echo.Value);
-            File.Delete(file);
         }
     }
 }

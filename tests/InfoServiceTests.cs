@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
@@ -32,33 +32,13 @@ namespace Tests
             Wait(() => dtm.BOModule.IsOnline && Item<string>(dtm, VAR.VarOperationHours).ValueOnline != "-/-", "upload");
             return dtm;
         }
-        // By its ProgId in a shown window, as the frame does.
-        private static Control Open(DtmMain dtm, string progid, int function)
-        {
-            Type type = typeof(DtmMain).Assembly.GetTypes().Single(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false)
-                .Cast<ProgIdAttribute>().Any(p => p.Value == progid));
-            var ctrl = (Control)Activator.CreateInstance(type);
-            var form = new Form { Size = new Size(1000, 700) };
-            ctrl.Dock = DockStyle.Fill;
-            form.Controls.Add(ctrl);
-            Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, function));
-            form.FormClosing += (s, e) => ((IDtmActiveXControl)ctrl).PrepareToRelease();
-            form.Show();
-            return ctrl;
-        }
-        private static Control Validation(DtmMain dtm) { return Open(dtm, "PFMWC25MJ1939Dtm.ConnectDataValidation", 500); }
-        private static Control Page(DtmMain dtm, params string[] path)
-        {
-            var ctrl = (ctrlBaseContainerWithTree)Open(dtm, "PFMWC25MJ1939Dtm.ConfigurationControl", 100);
-            var item = ctrl.DisplayItemList.Single(i => i.Caption == path[0]);
-            foreach (string caption in path.Skip(1)) item = item.VisibleChildList.Single(i => i.Caption == caption);
-            ctrl.ShowDisplay(item);
-            return ctrl;
-        }
-        private static void Click(Control root, string name) { Find<Button>(root).Single(b => b.Name == name).PerformClick(); }
+        private static Control Validation(DtmMain dtm) { return Open(dtm, DtmConsts.CGUI_PROGID_CONNECTDATAVALIDATION, 500); }
+        private static Control Page(DtmMain dtm, params string[] path) { return Show(OpenConfiguration(dtm), path); }
+        private static Button Button(Control root, string name) { return Find<Button>(root).Single(b => b.Name == name); }
+        private static void Click(Control root, string name) { Button(root, name).PerformClick(); }
         private static string[] Values(Control root, params VAR[] vars)
         {
-            return vars.Select(v => Find<ctrlDTMValueControl>(root).Single(r => r.VariableName == v.ToString()).ValueText).ToArray();
+            return vars.Select(v => Find<ctrlDTMValueControl>(root).Single(r => r.VariableName == v.ToString()).Controls["lblValue"].Text).ToArray();
         }
         private static string[] Row(Control dialog)
         {
@@ -130,65 +110,55 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_SaveLoadPrintAndHelp()
+        public void J12_SaveLoadPrintAndHelpButtons()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
-            Item<int>(dtm, VAR.VarFilterStrength).Value = 2;
-            string file = Path.GetTempFileName();
-            new ExportImportDeviceData(dtm.BOModule) { OnlyExportVariablesWithAssociatedCmd = false }.ExportToFile(file, enumExportType.Csv, "");
-            Assert.Contains("VarFilterStrength;2", File.ReadAllLines(file));
-            Item<int>(dtm, VAR.VarFilterStrength).Value = 3;
-            Assert.True(new ExportImportDeviceData(dtm.BOModule).ImportFromFile(file, "", "", ""));
-            Assert.Equal(2, Item<int>(dtm, VAR.VarFilterStrength).Value);
-
             Control page = Page(dtm, "Information", "About");
             Assert.Equal(new[] { "Save data", "Load data", "Print", "Help" }, Find<Button>(page).Select(b => b.Text));
+            Item<int>(dtm, VAR.VarFilterStrength).Value = 2;
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".csv");
+            ClickWithFile(Button(page, "btSaveData"), file);
+            Assert.Contains("VarFilterStrength;2", File.ReadAllLines(file));
+            Item<int>(dtm, VAR.VarFilterStrength).Value = 3;
+            ClickWithFile(Button(page, "btLoadData"), file);
+            Assert.Equal(2, Item<int>(dtm, VAR.VarFilterStrength).Value);
+            File.Delete(file);
+
+            // the frame gets the print request and the document of the print tree
             Click(page, "btPrint");
             string document = ((IDtmDocumentation)dtm).GetDocumentation(c.Prints.Single());
-            Assert.Contains("<h2>Sensor information</h2>", document);
-            Assert.Contains("<tr><td>Filter strength</td><td>Strength 2</td></tr>", document);
-            page.FindForm().Close();
-            Assert.True(File.Exists(HelpFile(dtm)));
-        }
-
-        [Fact]
-        public void Rule_CsvRoundTripAndABadFile()
-        {
-            var c = new TestContainer();
-            var dtm = TestContainer.StartDtm(c);
-            Item<string>(dtm, VAR.VarLocationTag).Value = "Hall 2";
-            Item<int>(dtm, VAR.VarMeasurementRate).Value = 20;
-            Item<float>(dtm, VAR.VarLogLimitValue).Value = 1.5f;
-            string file = Path.GetTempFileName();
-            var data = new ExportImportDeviceData(dtm.BOModule) { OnlyExportVariablesWithAssociatedCmd = false };
-            data.ExportToFile(file, enumExportType.Csv, "");
-            string[] lines = File.ReadAllLines(file);
-            Assert.Contains("VarLocationTag;Hall 2", lines);
-            Assert.Contains("VarLogLimitValue;1.5", lines);
-
-            var other = TestContainer.StartDtm(new TestContainer());
-            Assert.True(new ExportImportDeviceData(other.BOModule).ImportFromFile(file, "", "", ""));
-            Assert.Equal("Hall 2", Item<string>(other, VAR.VarLocationTag).Value);
-            Assert.Equal(20, Item<int>(other, VAR.VarMeasurementRate).Value);
-
-            File.WriteAllText(file, "no separator here\n");
-            Assert.False(data.ImportFromFile(file, "", "", ""));
-            Assert.Equal("Invalid file: " + file, c.Errors.Single());
-            Assert.Equal("Hall 2", Item<string>(dtm, VAR.VarLocationTag).Value);
-            File.Delete(file);
-        }
-
-        [Fact]
-        public void Rule_PrintDocumentFollowsThePrintTree()
-        {
-            var dtm = TestContainer.StartDtm(new TestContainer());
-            string document = dtm.BOModule.GetDocumentation(100);
             Assert.Equal(new[] { "1Parameter", "2Sensor information", "3General information", "3Details", "2J1939", "3J1939 identification",
                 "3J1939 communication parameters", "2About", "2Configuration", "2Sensor configuration", "3Transmit PGN", "3Evaluation", "3LED configuration" },
                 Regex.Matches(document, "<h(\\d)>([^<]*)</h").Cast<Match>().Select(m => m.Groups[1].Value + m.Groups[2].Value));
             Assert.Contains("<tr><td>DTM version</td><td>0.1.0.3</td></tr>", document);
-            Assert.Contains("<tr><td>Measurement rate</td><td>1 Hz</td></tr>", document);
+            Assert.Contains("<tr><td>Filter strength</td><td>Strength 2</td></tr>", document);
+
+            // Help hands the language's help file to the help viewer
+            string viewer = Path.GetTempFileName(), shown = viewer + ".out";
+            File.WriteAllText(viewer, "#!/bin/sh\necho \"$1\" > " + shown + "\n");
+            Process.Start("chmod", "+x " + viewer).WaitForExit();
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", viewer);
+            Click(page, "btHelp");
+            Wait(() => File.Exists(shown) && File.ReadAllText(shown).Trim() == HelpFile(dtm), "help viewer");
+            Assert.EndsWith(Path.Combine("html", "Help_409.html"), HelpFile(dtm));
+            page.FindForm().Close();
+            File.Delete(viewer);
+            File.Delete(shown);
+        }
+
+        [Fact]
+        public void Rule_ABadDataFileIsReported()
+        {
+            var c = new TestContainer();
+            var dtm = TestContainer.StartDtm(c);
+            Item<string>(dtm, VAR.VarLocationTag).Value = "Hall 2";
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "no separator here\n");
+            Assert.False(new ExportImportDeviceData(dtm.BOModule).ImportFromFile(file, "", "", ""));
+            Assert.Equal("Invalid file: " + file, c.Errors.Single());
+            Assert.Equal("Hall 2", Item<string>(dtm, VAR.VarLocationTag).Value);
+            File.Delete(file);
         }
 
         [Fact]

@@ -19,21 +19,9 @@ using static Tests.TestContainer;
 
 namespace Tests
 {
-    [CollectionDefinition(nameof(LogTests), DisableParallelization = true)]
-    public class LogTestsAlone { }
-
     // Data logging: the log settings dialog (function 400), the Observe page's buttons and the log file.
-    // Alone, because J8 runs the DTM's jobs on the test thread, as the frame runs them on its window's.
-    [Collection(nameof(LogTests))]
-    public class LogTests : IDisposable
+    public class LogTests
     {
-        public void Dispose() { clsAsyncJob.SetContext(null); }
-        private class TestThreadContext : SynchronizationContext
-        {
-            private readonly Control m_Control = new Control();
-            public TestThreadContext() { m_Control.Handle.ToInt64(); }
-            public override void Post(SendOrPostCallback d, object state) { m_Control.BeginInvoke(d, state); }
-        }
 
         private static string NewFile() { return Path.Combine(Path.GetTempPath(), "log" + Guid.NewGuid().ToString("N") + ".txt"); }
         private static void Set(DtmMain dtm, params object[] values)
@@ -43,22 +31,8 @@ namespace Tests
         private static void Press(DtmMain dtm, VAR var) { dtm.BOModule.GetDataItem(var).OnUIItemChanged(); }
         private static int Active(DtmMain dtm) { return dtm.BOModule.GetDataItem<int>(VAR.VarLogActive).Value; }
 
-        // Created by its ProgId in a shown window and initialised, as the frame does.
-        private static Control Open(DtmMain dtm, string progid, int functionid)
-        {
-            Type type = typeof(DtmMain).Assembly.GetTypes().Single(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false)
-                .Cast<ProgIdAttribute>().Any(p => p.Value == progid));
-            var ctrl = (Control)Activator.CreateInstance(type);
-            var form = new Form { Size = new Size(1000, 700) };
-            ctrl.Dock = DockStyle.Fill;
-            form.Controls.Add(ctrl);
-            Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, functionid));
-            form.Show();
-            return ctrl;
-        }
         private static BaseButton Button(Control root, VAR var) { return Find<BaseButton>(root).Single(b => b.VariableName == var.ToString()); }
         private static ctrlDTMVariableControl Field(Control root, VAR var) { return Find<ctrlDTMVariableControl>(root).Single(v => v.VariableName == var.ToString()); }
-        private static void Raise(Control c, string method, EventArgs e) { c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e }); }
         private static void Enter(Control root, VAR var, string text)
         {
             TextBox box = Field(root, var).Controls.OfType<TextBox>().Single();
@@ -84,15 +58,19 @@ namespace Tests
         [Fact]
         public void J8_SettingsDialogThenLoggingFromTheObservePage()
         {
-            clsAsyncJob.SetContext(new TestThreadContext());
+            using (TestContainer.JobsOnThisThread())
+            {
+                SettingsDialogThenLoggingFromTheObservePage();
+            }
+        }
+        private void SettingsDialogThenLoggingFromTheObservePage()
+        {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
             ((IDtm)dtm).SetCommunication(CanChannel.Create(new MWC25MSensor()));
             Assert.True(((IDtm)dtm).ConnectRequest());
             Wait(() => dtm.BOModule.IsOnline);
-            var tree = (ctrlBaseContainerWithTree)Open(dtm, DtmConsts.CGUI_PROGID_CONFIGURATION, 100);
-            tree.ShowDisplay(tree.DisplayItemList.Single(i => i.Caption == "Observe"));
-            Control page = tree.DisplayControl;
+            Control page = Show(OpenConfiguration(dtm), "Observe");
 
             Button(page, VAR.ButtonLogSettings).PerformClick();
             Assert.Contains(400, c.OpenedFunctions);

@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using CodeWrights.JobManager;
 using Jigfdt.Fdt100;
+using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.MWC25M.Dtm;
 
 // The DTM's job context is one for the process: tests run one at a time.
@@ -65,6 +69,61 @@ namespace Tests
                 if (c is T) yield return (T)c;
                 foreach (T t in Find<T>(c)) yield return t;
             }
+        }
+
+        /// <summary>Raises a control's protected On… event method, as the user's input does.</summary>
+        public static void Raise(Control c, string method, EventArgs e)
+        {
+            c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
+        }
+
+        /// <summary>The control of a ProgId, docked into a shown window and initialised, as the frame opens a function.</summary>
+        public static Control Open(DtmMain dtm, string progid, int function)
+        {
+            Type type = typeof(DtmMain).Assembly.GetTypes().Single(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false)
+                .Cast<ProgIdAttribute>().Any(p => p.Value == progid));
+            var ctrl = (Control)Activator.CreateInstance(type);
+            var form = new Form { Size = new System.Drawing.Size(1000, 700) };
+            ctrl.Dock = DockStyle.Fill;
+            form.Controls.Add(ctrl);
+            Xunit.Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, function));
+            form.FormClosing += (s, e) => ((IDtmActiveXControl)ctrl).PrepareToRelease();
+            form.Show();
+            return ctrl;
+        }
+        public static ctrlBaseContainerWithTree OpenConfiguration(DtmMain dtm)
+        {
+            return (ctrlBaseContainerWithTree)Open(dtm, DtmConsts.CGUI_PROGID_CONFIGURATION, 100);
+        }
+        /// <summary>Selects the tree node of the captions' path, as the user clicks it; gives what shows it.</summary>
+        public static Control Show(ctrlBaseContainerWithTree ctrl, params string[] path)
+        {
+            TreeNodeCollection nodes = Find<TreeView>(ctrl).Single().Nodes;
+            TreeNode node = null;
+            foreach (string caption in path)
+            {
+                node = nodes.Cast<TreeNode>().Single(n => n.Text == caption);
+                nodes = node.Nodes;
+            }
+            node.TreeView.SelectedNode = node;
+            return ctrl.DisplayControl;
+        }
+
+        /// <summary>Clicks a button that opens a file dialog; the file name is typed into the dialog and confirmed.</summary>
+        public static void ClickWithFile(Button button, string file)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 200 };
+            timer.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm");
+                if (dialog == null) return;
+                timer.Stop();
+                dialog.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = file;
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            timer.Start();
+            button.PerformClick();
+            timer.Dispose();
         }
 
         /// <summary>A DTM started by the frame for the shipped device.</summary>

@@ -31,22 +31,12 @@ namespace Tests
         private const string CFORMAT = "yyyy/MM/dd HH:mm:ss.fff";
         private const BindingFlags CPRIVATE = BindingFlags.NonPublic | BindingFlags.Instance;
 
-        private static void Raise(Control c, string method, EventArgs e) { c.GetType().GetMethod(method, CPRIVATE, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e }); }
-
         // The configuration window as the frame opens it, showing the Observe page.
         private static ctrlDisplaySensorObservationTrend OpenObserve(DtmMain dtm)
         {
-            Type type = typeof(DtmMain).Assembly.GetTypes().Single(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false)
-                .Cast<ProgIdAttribute>().Any(p => p.Value == "PFMWC25MJ1939Dtm.ConfigurationControl"));
-            var ctrl = (ctrlBaseContainerWithTree)Activator.CreateInstance(type);
-            var form = new Form { Size = new Size(1000, 700) };
-            ctrl.Dock = DockStyle.Fill;
-            form.Controls.Add(ctrl);
-            Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, 100));
-            form.Show();
-            ctrl.ShowDisplay(ctrl.DisplayItemList.Single(i => i.Caption == "Observe"));
-            return Find<ctrlDisplaySensorObservationTrend>(ctrl).Single();
+            return (ctrlDisplaySensorObservationTrend)Show(OpenConfiguration(dtm), "Observe");
         }
+        private static BaseButton Button(Control page, VAR var) { return Find<BaseButton>(page).Single(b => b.VariableName == var.ToString()); }
         private static ChartControl Chart(Control page, DockStyle dock) { return Find<ChartControl>(page).Single(c => c.Dock == dock); }
         private static ChartControl Main(Control page) { return Chart(page, DockStyle.Fill); }
         private static ChartControl Scroll(Control page) { return Chart(page, DockStyle.Bottom); }
@@ -85,18 +75,17 @@ namespace Tests
             Wait(() => Main(page).GetDataset("Velocity").YAxis.Visible, "curve shown");
 
             // Save: the page puts its records into VarTrendData, the save item writes them
-            string path = Path.GetTempFileName();
-            page.GetType().GetMethod("btSave_Click", CPRIVATE).Invoke(page, new object[] { null, EventArgs.Empty });
-            ((DataItemTrendSave)dtm.BOModule.GetDataItem(VAR.ButtonTrendSave)).SaveToFile(path);
+            string path = Path.GetTempPath() + Guid.NewGuid() + ".trd";
+            ClickWithFile(Button(page, VAR.ButtonTrendSave), path);
             string[] lines = File.ReadAllText(path).Split('\n');
             Assert.True(lines.Length >= 3);
             Assert.All(lines, l => Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d\.\d{3}\|\d+\|-?\d+\|[0-3]$", l));
 
             Assert.True(((IDtm)dtm).PrepareToReleaseCommunication());
-            Wait(() => !page.Connected && Points(page) == 0, "disconnect clears");
+            Wait(() => Points(page) == 0, "disconnect clears");
 
-            var open = (DataItemTrendOpen)dtm.BOModule.GetDataItem(VAR.ButtonTrendOpen);
-            Assert.True(open.OpenFile(path));
+            BaseButton open = Button(page, VAR.ButtonTrendOpen);
+            ClickWithFile(open, path);
             Wait(() => Points(page) == lines.Length, "file shown");
             ChartXAxisDateTime x = Main(page).GetDataset("Distance").XAxis;
             Assert.Equal(lines[0].Split('|')[0] + lines.Last().Split('|')[0], x.MinValue.ToString(CFORMAT, CultureInfo.InvariantCulture) + x.MaxValue.ToString(CFORMAT, CultureInfo.InvariantCulture));
@@ -104,7 +93,7 @@ namespace Tests
 
             // a file without a valid record changes nothing
             File.WriteAllText(path, "no trend\r\n2024/01/01 10:00:00.000|1|x|2\r\n2024/13/01 10:00:00.000|1|2|3");
-            Assert.False(open.OpenFile(path));
+            ClickWithFile(open, path);
             Assert.Contains("The file contains no trend data.", c.Errors);
             Application.DoEvents();
             Assert.Equal(lines.Length, Points(page));
@@ -162,7 +151,7 @@ namespace Tests
             Assert.Equal(t0.AddMinutes(6), x.MaxValue);
 
             // delete clears both charts and hides the scroll area
-            Find<BaseButton>(page).Single(b => b.VariableName == VAR.ButtonTrendDelete.ToString()).PerformClick();
+            Button(page, VAR.ButtonTrendDelete).PerformClick();
             Assert.Equal(0, Points(page));
             Assert.Empty(Scroll(page).GetDataset("Distance").ValueList);
             Assert.False(area.Visible);

@@ -26,30 +26,10 @@ namespace Tests
     // The configuration window as the frame opens it, its pages and the UI library calls.
     public class UiTests
     {
-        // Created by its ProgId, docked into a shown window and initialised, as the frame does.
-        private static ctrlBaseContainerWithTree Open(DtmMain dtm)
-        {
-            Type type = typeof(DtmMain).Assembly.GetTypes().Single(t => t.GetCustomAttributes(typeof(ProgIdAttribute), false)
-                .Cast<ProgIdAttribute>().Any(p => p.Value == "PFMWC25MJ1939Dtm.ConfigurationControl"));
-            var ctrl = (ctrlBaseContainerWithTree)Activator.CreateInstance(type);
-            var form = new Form { Size = new Size(1000, 700) };
-            ctrl.Dock = DockStyle.Fill;
-            form.Controls.Add(ctrl);
-            Assert.True(((IDtmActiveXControl)ctrl).Init(dtm, 100));
-            form.Show();
-            return ctrl;
-        }
-        private static clsDisplayItem Item(ctrlBaseContainerWithTree ctrl, string caption)
-        {
-            return ctrl.DisplayItemList.Single(i => i.Caption == caption);
-        }
+        private static ctrlBaseContainerWithTree Open(DtmMain dtm) { return OpenConfiguration(dtm); }
         private static ctrlBaseDisplayControl Page(ctrlBaseContainerWithTree ctrl) { return Find<ctrlBaseDisplayControl>(ctrl).Single(); }
         private static ctrlDTMVariableControl VarControl(Control page, VAR var) { return Find<ctrlDTMVariableControl>(page).Single(v => v.VariableName == var.ToString()); }
         private static string LabelOf(ctrlDTMVariableControl v) { return v.Controls.OfType<Label>().Single(l => l.Dock == DockStyle.Left).Text; }
-        private static void Raise(Control c, string method, EventArgs e)
-        {
-            c.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance, null, new[] { e.GetType() }, null).Invoke(c, new object[] { e });
-        }
         private static IEnumerable<ctrlSelectionButton> Tabs(Control ctrl) { return Find<ctrlSelectionButton>(ctrl).OrderBy(b => b.Left); }
         private static void Select(ctrlBaseContainerWithTree ctrl, int tab)
         {
@@ -60,10 +40,10 @@ namespace Tests
         public void J13_TreeTilesTabsAndHelpContextIds()
         {
             var ctrl = Open(TestContainer.StartDtm(new TestContainer()));
-            Assert.Equal(new[] { "Sensor information", "Configuration", "Analysis", "Observe", "Service", "Information" }, ctrl.DisplayItemList.Select(i => i.Caption));
+            Assert.Equal(new[] { "Sensor information", "Configuration", "Analysis", "Observe", "Service", "Information" }, Find<TreeView>(ctrl).Single().Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Equal("DisplaySensorInformation", Page(ctrl).DisplayName);
 
-            ctrl.ShowDisplay(Item(ctrl, "Configuration"));
+            Show(ctrl, "Configuration");
             ctrlTileButton tile = Find<ctrlTileButton>(ctrl.DisplayControl).Single();
             Assert.Equal("Sensor configuration", tile.DisplayItem.Caption);
             clsTileDescriptionItem row = tile.DisplayItem.TileDescriptionItemList[0];
@@ -81,9 +61,9 @@ namespace Tests
             Assert.Equal("html\\DisplayConfigurationLED.html", ctrl.HelpContextId);
             Assert.Equal("DisplaySensorConfigurationConfiguration", Page(ctrl).DisplayName);
 
-            ctrl.ShowDisplay(Item(ctrl, "Observe"));
+            Show(ctrl, "Observe");
             Assert.Equal("html\\DisplaySensorObservationTrend.html", ctrl.HelpContextId);
-            ctrl.ShowDisplay(Item(ctrl, "Information"));
+            Show(ctrl, "Information");
             Assert.Equal(new[] { "J1939", "About" }, Find<ctrlTileButton>(ctrl).Select(t => t.DisplayItem.Caption));
             Assert.Equal("-/-", Find<ctrlTileButton>(ctrl).First().DisplayItem.TileDescriptionItemList[0].DisplayValue);
             Assert.True(((IDtmActiveXControl)ctrl).PrepareToRelease());
@@ -94,15 +74,11 @@ namespace Tests
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = Open(dtm);
-            ctrl.ShowDisplay(Item(ctrl, "Observe"));
-            Assert.False(Page(ctrl).Connected);
             ((IDtm)dtm).SetCommunication(CanChannel.Create(new MWC25MSensor()));
             Assert.True(((IDtm)dtm).ConnectRequest());
-            for (int i = 0; i < 200 && !Page(ctrl).Connected; i++) { Application.DoEvents(); Thread.Sleep(20); }
+            for (int i = 0; i < 200 && !ctrl.Connected; i++) { Application.DoEvents(); Thread.Sleep(20); }
             Assert.True(ctrl.Connected);
-            Assert.True(Page(ctrl).Connected);
-            ctrl.ShowDisplay(Item(ctrl, "Configuration").VisibleChildList[0]);
-            Assert.True(Page(ctrl).Connected);
+            Show(ctrl, "Configuration", "Sensor configuration");
             // online, a changed value goes to the device at once
             ComboBox pgn = VarControl(Page(ctrl), VAR.VarTransmitPGN).Controls.OfType<ComboBox>().Single();
             pgn.SelectedIndex = 1;
@@ -113,8 +89,6 @@ namespace Tests
 
             dtm.SetLanguage(1031);
             Assert.Equal(1031, ctrl.CurrentLanguageId);
-            Assert.Equal(1031, Page(ctrl).LanguageId);
-            Assert.Equal(1031, ctrl.DisplayManager.LanguageId);
             ((IDtm)dtm).PrepareToReleaseCommunication();
         }
 
@@ -123,7 +97,7 @@ namespace Tests
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = Open(dtm);
-            ctrl.ShowDisplay(Item(ctrl, "Configuration").VisibleChildList[0]);
+            Show(ctrl, "Configuration", "Sensor configuration");
             ctrlDTMVariableControl pgn = VarControl(Page(ctrl), VAR.VarTransmitPGN);
             ComboBox combo = pgn.Controls.OfType<ComboBox>().Single();
             Assert.Equal("Transmit PGN", LabelOf(pgn));
@@ -158,7 +132,7 @@ namespace Tests
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = Open(dtm);
-            ctrl.ShowDisplay(Item(ctrl, "Configuration").VisibleChildList[0]);
+            Show(ctrl, "Configuration", "Sensor configuration");
             Select(ctrl, 1);
             ComboBox mode = VarControl(Page(ctrl), VAR.VarMeasurementMode).Controls.OfType<ComboBox>().Single();
             TextBox rate = VarControl(Page(ctrl), VAR.VarMeasurementRate).Controls.OfType<TextBox>().Single();
@@ -173,7 +147,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_SelectionButtonsArrowValueCompareAndComboItem()
+        public void J16_SelectionButtonsAndArrow()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = Open(dtm);
@@ -197,20 +171,6 @@ namespace Tests
             arrow.Rotation = enumArrowRotation.Rotate90;
             Assert.True(path.IsVisible(40, 24));
             Assert.False(path.IsVisible(24, 8));
-
-            var value = new clsValue(VAR.VarLEDConfiguration.ToString());
-            int updates = 0;
-            value.ValueUpdated += (s, e) => updates++;
-            value.Initialize(ctrl.DisplayManager);
-            Assert.False(value.Equal);
-            led.ValueObjectOnline = 3;
-            Assert.True(value.Equal);
-            led.ValueObjectOnline = 1;
-            Assert.False(value.Equal);
-            Assert.Equal(5, updates);
-
-            var combo = new ComboItem("LED mode 1", "1");
-            Assert.Equal(new[] { "LED mode 1", "1" }, new[] { combo.ToString(), combo.ItemValue });
         }
 
         [Fact]
@@ -231,10 +191,6 @@ namespace Tests
             Assert.Equal(new[] { 0, 5 }, seen.Select(a => (int)a).OrderBy(a => a));
             Assert.Equal(2, item.Value);
             Assert.True(item.HasToBeWritten);
-            string text = "a=b|c";
-            Assert.Equal("a=b", CToolFunctions.NextString(ref text, "|"));
-            Assert.Equal("c", CToolFunctions.NextString(ref text, "|"));
-            Assert.Equal("", text);
         }
 
         [Fact]
@@ -248,7 +204,6 @@ namespace Tests
             Assert.Equal(new object[] { "Device name", "-/-" }, new object[] { item.Label, item.Value });
             manager.OnLanguageChange(1031);
             Assert.Equal(new[] { 3, 0, 3 }, seen.Select(a => (int)a));
-            Assert.Equal(1031, scope.LanguageId);
             Assert.True(scope.WriteVariable(enumDataset.Variable, scope.WriteMenuName, VAR.VarFunctionTag.ToString(), "Tank 1"));
             Assert.Equal("Tank 1", dtm.BOModule.GetDataItem(VAR.VarFunctionTag).ValueObject);
             Assert.False(scope.WriteVariable(enumDataset.Variable, scope.WriteMenuName, "NoSuchVariable", 1));

@@ -26,12 +26,9 @@ namespace FenviRa
     {
         public CanXMLConverter(string systemtag)
         {
-            SystemTag = systemtag;
             CXML_START = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n" +
                 "<FDT xmlns=\"x-schema:FDTCANopenCommunicationSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\">\n";
         }
-
-        public string SystemTag { get; private set; }
 
         private string Frame(string element)
         {

@@ -35,7 +35,6 @@ namespace SELBERO.BaseUI
         {
             get { return "GLOBAL"; }
         }
-        public int LanguageId { get { return m_UIData.LangId; } }
         #endregion
 
         #region Methods

@@ -4,7 +4,6 @@
 // (with the MWC25M sensor stand-in behind it) and asks it to go online or offline.
 using System;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -203,26 +202,14 @@ namespace FrameStandIn
             Log("Error from " + systemTag + ": " + message);
             MessageBox.Show(this, message, systemTag, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
-        /// <summary>Shows the DTM's document of the function to print; the user can save it.</summary>
+        /// <summary>Shows the DTM's document of the function to print.</summary>
         public void OnPrint(string systemTag, string functionCall)
         {
             string document = ((IDtmDocumentation)m_Dtm).GetDocumentation(functionCall);
             Log("Print request from " + systemTag + ": " + document.Length + " characters");
             var form = new Form { Text = "Print preview", Size = new Size(700, 600) };
             var text = new TextBox { Dock = DockStyle.Fill, Multiline = true, ScrollBars = ScrollBars.Both, ReadOnly = true, Text = document.Replace("\n", Environment.NewLine) };
-            var save = new Button { Text = "Save", Dock = DockStyle.Bottom };
-            save.Click += (s, e) =>
-            {
-                using (var dialog = new SaveFileDialog { Filter = "HTML (*.html)|*.html", DefaultExt = "html" })
-                {
-                    if (dialog.ShowDialog(form) == DialogResult.OK)
-                    {
-                        File.WriteAllText(dialog.FileName, document);
-                    }
-                }
-            };
             form.Controls.Add(text);
-            form.Controls.Add(save);
             form.Show(this);
         }
         public int OnMessageBox(string systemTag, string message, int type, int buttons, int defaultButton)

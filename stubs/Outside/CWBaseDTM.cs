@@ -27,7 +27,6 @@ namespace CWGenericBase
         public object Resource { get; set; }
         public string DtmDeviceName { get; set; } = "";
         public string SystemTag { get; private set; } = "";
-        public string SystemGuiLabel { get; private set; } = "";
         public int LanguageId { get; private set; } = 1033;
         public object FDTContainer { get; private set; }
 
@@ -43,7 +42,6 @@ namespace CWGenericBase
         }
         public bool SetSystemGuiLabel(string systemGuiLabel)
         {
-            SystemGuiLabel = systemGuiLabel;
             return true;
         }
         public void SetLanguage(int languageid)
@@ -110,16 +108,10 @@ namespace CWGenericBase
             return true;
         }
         public bool ConnectRequest() { return CommModule.ConnectRequest(); }
-        /// <summary>Ends the device connection; the frame calls ReleaseCommunication afterwards.</summary>
+        /// <summary>Ends the device connection.</summary>
         public bool PrepareToReleaseCommunication()
         {
             CommModule.DisconnectRequest();
-            return true;
-        }
-        public bool ReleaseCommunication()
-        {
-            CommModule.DisconnectRequest();
-            CommModule.Channel = null;
             return true;
         }
     }

@@ -32,16 +32,9 @@ namespace CWGenericBase
         {
             Transactions = transactions;
             Callback = callback;
-            Type = type;
-            InvokeId = invokeId;
-            ProgressLabel = progressLabel;
         }
         public TransactionQueue Transactions { get; private set; }
         public ITransactionCallback Callback { get; private set; }
-        public TRANSACTION_TYPE Type { get; private set; }
-        public string InvokeId { get; private set; }
-        public string ProgressLabel { get; private set; }
-        public TBLOCK_STATE State { get; internal set; } = TBLOCK_STATE.TBLOCK_STATE_RUNNING;
     }
 
     public class BaseConnectInfo
@@ -50,11 +43,9 @@ namespace CWGenericBase
         {
             CallBack = callBack;
             InvokeId = invokeId;
-            ConnectRequestDoc = connectRequestDoc;
         }
         public IFdtCommunicationEvents CallBack { get; private set; }
         public string InvokeId { get; private set; }
-        public string ConnectRequestDoc { get; private set; }
         public string CommunicationReference { get; set; } = "";
     }
 
@@ -274,7 +265,6 @@ namespace CWGenericBase
                     info.ErrorInfo = "Not connected";
                     m_Block.Callback?.OnTransactionResponse(info);
                 }
-                m_Block.State = TBLOCK_STATE.TBLOCK_STATE_FINISHED;
                 m_Block.Callback?.OnTransactionBlockStateChange(m_Block, TBLOCK_STATE.TBLOCK_STATE_FINISHED);
             }
             public void OnTransactionResponse(BaseTransactionInfo TInfo)

@@ -41,7 +41,6 @@ namespace Jigfdt.Fdt100
         bool SetCommunication(IFdtCommunication communication);
         bool ConnectRequest();
         bool PrepareToReleaseCommunication();
-        bool ReleaseCommunication();
         string GetFunctions(string operationState);
         string GetInformation(string request);
         bool InvokeFunctionRequest(string invokeId, string functionCall);

@@ -13,12 +13,8 @@ namespace CodeWrights.JobManager
 
         public clsAsyncJob(int id, string name, delAsyncJobExecute executor)
         {
-            Id = id;
-            Name = name;
             m_Executor = executor;
         }
-        public int Id { get; private set; }
-        public string Name { get; private set; }
 
         /// <summary>The context jobs are posted to; the frame sets its UI context at start.</summary>
         public static void SetContext(SynchronizationContext context)

@@ -28,11 +28,9 @@ namespace SELBERO.DTM.BusinessObject
         {
             Id = id;
             Name = name;
-            CommunicationType = type;
         }
         public string Id { get; private set; }
         public string Name { get; private set; }
-        public enumCommunicationType CommunicationType { get; private set; }
     }
 
     /// <summary>
@@ -69,8 +67,6 @@ namespace SELBERO.DTM.BusinessObject
         public DeviceDescriptorList DeviceDescriptorList { get; private set; }
         public IEnumerable<DataItem> DataItemList { get { return m_DataItemList; } }
         public IEnumerable<BaseCmd> CmdList { get { return m_CmdList; } }
-        public IEnumerable<BaseFunction> FunctionList { get { return m_Functions; } }
-        public IEnumerable<PrintRootMenu> PrintMenuList { get { return m_PrintMenus; } }
         /// <summary>True from a validated connect until the connection is released.</summary>
         public bool IsOnline { get; private set; }
         /// <summary>Raised when IsOnline changes.</summary>

@@ -104,11 +104,6 @@ namespace SELBERO.DTM.Communication
             return XMLConverter != null;
         }
 
-        protected override bool HandleIFdtCommunicationEvent_OnConnectResponse(BaseTransactionInfo TInfo)
-        {
-            return base.HandleIFdtCommunicationEvent_OnConnectResponse(TInfo);
-        }
-
         protected override void OnConnectValidateFinished(bool success)
         {
             if (success)

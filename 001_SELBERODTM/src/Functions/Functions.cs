@@ -39,10 +39,8 @@ namespace SELBERO.DTM.Functions
 
     public class UIStandardFunction : BaseFunction
     {
-        private readonly enumUIStandardType m_Type;
         public UIStandardFunction(int id, string progid, enumUIStandardType type) : base(id, progid)
         {
-            m_Type = type;
         }
         /// <summary>The root of the print tree that printing this function uses.</summary>
         public Enum PrintVariable { get; set; }

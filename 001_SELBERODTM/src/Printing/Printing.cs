@@ -47,7 +47,6 @@ namespace SELBERO.DTM.Printing
             Dataset = dataset;
             Label = label;
             WithUnit = withunit;
-            Tag = tag;
         }
         public PrintVariable(CWTracer tracer, string name, string label, bool withunit, object tag, string unused)
             : this(tracer, name, DATASET.OFFLINE, label, withunit, tag)
@@ -56,6 +55,5 @@ namespace SELBERO.DTM.Printing
         public DATASET Dataset { get; private set; }
         public string Label { get; private set; }
         public bool WithUnit { get; private set; }
-        public object Tag { get; private set; }
     }
 }

@@ -77,7 +77,7 @@ namespace SELBERO.PROTOCOL.CAN.Cmds
         }
 
         /// <summary>The little-endian number of the first count bytes (missing bytes count 0).</summary>
-        protected static long GetNumber(byte[] data, int count)
+        protected internal static long GetNumber(byte[] data, int count)
         {
             long value = 0;
             for (int i = count - 1; i >= 0; i--)
@@ -142,12 +142,12 @@ namespace SELBERO.PROTOCOL.CAN.Cmds
     {
         public CanCmdUShort(BaseBo bo, ushort index, byte subindex, Enum var) : base(bo, index, subindex, var, 2, false) { }
     }
-    public class CanCmdULong : CanCmdNumber
+    /// <summary>The 4-byte unsigned value of a response.</summary>
+    public static class CanCmdULong
     {
-        public CanCmdULong(BaseBo bo, ushort index, byte subindex, Enum var) : base(bo, index, subindex, var, 4, false) { }
         public static uint GetResponseValue(byte[] response)
         {
-            return (uint)GetNumber(response, 4);
+            return (uint)CanBaseCmd.GetNumber(response, 4);
         }
     }
 

@@ -35,11 +35,6 @@ namespace SELBERO.PF.MWC25M.UI.Controls
             get { return lblValue.Dataset; }
             set { lblValue.Dataset = value; }
         }
-        /// <summary>The value shown.</summary>
-        public string ValueText
-        {
-            get { return lblValue.Text; }
-        }
 
         /// <summary>Adds a row for each variable to parent, one below the other from location.</summary>
         public static void AddRows(Control parent, Point location, enumDataset dataset, params Enum[] variables)

@@ -113,6 +113,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			AddInfoRow(new BaseLabel(), VAR.VarSelectedEchoDistance, 62);
 			AddInfoRow(new BaseLabel(), VAR.VarSelectedEchoAmpltude, 88);
 			AddInfoRow(new BaseLabel(), VAR.VarSelectedEchoFrequency, 114);
+			this.lblSampleCountValue.Name = "lblSampleCountValue";
 			AddInfoRow(this.lblSampleCountValue, VAR.LabelSampleCount, 152);
 			//
 			// diagram
@@ -166,10 +167,6 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			panelInfo.Controls.Add(value);
 		}
 		#endregion
-
-		/// <summary>The echoes shown, accumulated per echo and ordered by distance.</summary>
-		internal IList<EchoInfoCalc> EchoList { get { return m_EchoList.AsReadOnly(); } }
-		internal int SampleCount { get { return m_Samples.Count; } }
 
 		#region Methoden
 		/// <summary>Echo data of several samples: EchoArray records in a row.</summary>

@@ -46,11 +46,6 @@ namespace SELBERO.PF.BaseUi.UI.Container
         }
 
         #region Properties
-        /// <summary>The top-level items of the tree.</summary>
-        public List<clsDisplayItem> DisplayItemList
-        {
-            get { return m_DisplayItemList; }
-        }
         public clsDisplayItem SelectedItem { get; private set; }
         /// <summary>What shows the selected item: its page, tiles or tabs.</summary>
         public Control DisplayControl

@@ -24,8 +24,6 @@ namespace SELBERO.PF.BaseUi.UI.Display
         #region Properties
         /// <summary>The help page of this display.</summary>
         public string HelpContextId { get; set; } = "";
-        public bool Connected { get; private set; }
-        public int LanguageId { get; private set; }
         #endregion
 
         #region IBaseVariableManager
@@ -39,12 +37,11 @@ namespace SELBERO.PF.BaseUi.UI.Display
         }
         void IBaseVariableManager2.OnConnectionStatusChange(bool connected)
         {
-            Connected = connected;
             OnConnectionStatusChange(connected);
         }
+        /// <summary>The page's labels follow the language through its display manager scope.</summary>
         void IBaseVariableManager2.OnLanguageIdChange(int languageid)
         {
-            LanguageId = languageid;
         }
         #endregion
 
