@@ -92,11 +92,14 @@ namespace FenviRa
         public override string TransactionRequest(BaseTransactionInfo info, string communicationReference)
         {
             string cr = Attr("communicationReference", communicationReference);
-            if (info is CanSDOUploadTransactionInfo up)
+            CanSDOUploadTransactionInfo up = info as CanSDOUploadTransactionInfo;
+            CanSDODownloadTransactionInfo down = info as CanSDODownloadTransactionInfo;
+            CanNMTTransactionInfo nmt = info as CanNMTTransactionInfo;
+            if (up != null)
                 return Frame("<SDOUploadRequest" + cr + Attr("index", up.Index) + Attr("subIndex", up.SubIndex) + "/>");
-            if (info is CanSDODownloadTransactionInfo down)
+            if (down != null)
                 return Frame("<SDODownloadRequest" + cr + Attr("index", down.Index) + Attr("subIndex", down.SubIndex) + Attr("data", ToolFunctions.ByteToHexString(down.DataRequest)) + "/>");
-            if (info is CanNMTTransactionInfo nmt)
+            if (nmt != null)
                 return Frame("<NMTRequest" + cr + Attr("nmtType", (int)nmt.NMTType) + "/>");
             if (info is CanPDOTransactionInfo)
                 return Frame("<PDORequest" + cr + "/>");
@@ -121,8 +124,12 @@ namespace FenviRa
                 return true;
             }
             byte[] data = ToolFunctions.ConvertStringToByteArray(e.GetAttribute("data"));
-            (info as CanSDOUploadTransactionInfo)?.SetDataResponse(data);
-            (info as CanPDOTransactionInfo)?.SetDataResponse(data);
+            CanSDOUploadTransactionInfo up = info as CanSDOUploadTransactionInfo;
+            if (up != null)
+                up.SetDataResponse(data);
+            CanPDOTransactionInfo pdo = info as CanPDOTransactionInfo;
+            if (pdo != null)
+                pdo.SetDataResponse(data);
             return true;
         }
         #endregion
@@ -169,13 +176,17 @@ namespace FenviRa
                 attrs += Attr("error", info.ErrorInfo != "" ? info.ErrorInfo : info.CommError.ToString());
             }
             string element;
-            if (info is CanSDOUploadTransactionInfo up)
+            CanSDOUploadTransactionInfo up = info as CanSDOUploadTransactionInfo;
+            CanSDODownloadTransactionInfo down = info as CanSDODownloadTransactionInfo;
+            CanPDOTransactionInfo pdo = info as CanPDOTransactionInfo;
+            CanEMCYTransactionInfo emcy = info as CanEMCYTransactionInfo;
+            if (up != null)
                 element = "<SDOUploadResponse" + attrs + Attr("index", up.Index) + Attr("subIndex", up.SubIndex) + Attr("data", ToolFunctions.ByteToHexString(up.DataResponse)) + "/>";
-            else if (info is CanSDODownloadTransactionInfo down)
+            else if (down != null)
                 element = "<SDODownloadResponse" + attrs + Attr("index", down.Index) + Attr("subIndex", down.SubIndex) + "/>";
-            else if (info is CanPDOTransactionInfo pdo)
+            else if (pdo != null)
                 element = "<PDOResponse" + attrs + Attr("data", ToolFunctions.ByteToHexString(pdo.DataResponse)) + "/>";
-            else if (info is CanEMCYTransactionInfo emcy)
+            else if (emcy != null)
                 element = "<EMCYWrite" + Attr("emergencyErrorCode", emcy.ErrorCode) + Attr("errorRegister", emcy.ErrorRegister) +
                     Attr("manufacturerSpecificErrorCode", ToolFunctions.ByteToHexString(emcy.AdditionalErrorBytes)) + "/>";
             else

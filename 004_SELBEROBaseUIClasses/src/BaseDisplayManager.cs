@@ -57,7 +57,7 @@ namespace SELBERO.BaseUI
         /// <summary>The menu name is the SDK's business; the stand-in SDK writes alike from any menu.</summary>
         public bool WriteVariable(enumDataset dataset, string menuname, string variable, object value)
         {
-            ISDKDDObjectID id = m_UIData.Manager?.GetObjectID(dataset == enumDataset.Online ? enumSDKAccessType.C_SDK_ACCESS_ONLINE : enumSDKAccessType.C_SDK_ACCESS_OFFLINE, variable);
+            ISDKDDObjectID id = m_UIData.Manager != null ? m_UIData.Manager.GetObjectID(dataset == enumDataset.Online ? enumSDKAccessType.C_SDK_ACCESS_ONLINE : enumSDKAccessType.C_SDK_ACCESS_OFFLINE, variable) : null;
             return id != null && m_UIData.Manager.Write(id, value);
         }
 
@@ -96,7 +96,10 @@ namespace SELBERO.BaseUI
                     item.Dispose();
                 }
                 m_ItemList.Clear();
-                m_Parent?.m_ScopeList.Remove(this);
+                if (m_Parent != null)
+                {
+                    m_Parent.m_ScopeList.Remove(this);
+                }
             }
             return true;
         }

@@ -154,7 +154,14 @@ namespace SELBERO.DTM.BusinessObject
         }
         public DataItem GetDataItem(string name)
         {
-            return m_DataItemList.Find(i => i.Name == name);
+            foreach (DataItem item in m_DataItemList)
+            {
+                if (item.Name == name)
+                {
+                    return item;
+                }
+            }
+            return null;
         }
         public DataItem<T> GetDataItem<T>(Enum var)
         {
@@ -162,7 +169,14 @@ namespace SELBERO.DTM.BusinessObject
         }
         public DataItem GetExtensionVar(enumExtensionVariable extension)
         {
-            return m_DataItemList.Find(i => i.ExtensionVariable == extension);
+            foreach (DataItem item in m_DataItemList)
+            {
+                if (item.ExtensionVariable == extension)
+                {
+                    return item;
+                }
+            }
+            return null;
         }
         public void SetValidationVariables(int validatevariable, int lastvalidationfailvariable)
         {
@@ -192,7 +206,15 @@ namespace SELBERO.DTM.BusinessObject
             item.SetToBeWrittenState(true);
             if (IsOnline)
             {
-                RunBlock(enumBaseBlockType.WriteValue, m_CmdList.Where(c => c.Download && c.VarIds.Contains(item.Id)), true);
+                List<BaseCmd> cmds = new List<BaseCmd>();
+                foreach (BaseCmd cmd in m_CmdList)
+                {
+                    if (cmd.Download && cmd.VarIds.Contains(item.Id))
+                    {
+                        cmds.Add(cmd);
+                    }
+                }
+                RunBlock(enumBaseBlockType.WriteValue, cmds, true);
             }
         }
 
@@ -204,9 +226,12 @@ namespace SELBERO.DTM.BusinessObject
             {
                 return;
             }
-            foreach (DataItem item in m_DataItemList.Where(i => i.SupportResetToDefault && i.IsPersistent))
+            foreach (DataItem item in m_DataItemList)
             {
-                item.ValueObject = item.DefaultValueObject;
+                if (item.SupportResetToDefault && item.IsPersistent)
+                {
+                    item.ValueObject = item.DefaultValueObject;
+                }
             }
         }
 
@@ -220,12 +245,12 @@ namespace SELBERO.DTM.BusinessObject
             var differing = new List<string>();
             if (IsOnline)
             {
-                foreach (BaseCmd cmd in m_CmdList.Where(c => c.Validate))
+                foreach (BaseCmd cmd in m_CmdList)
                 {
                     foreach (int id in cmd.VarIds)
                     {
                         DataItem item = GetDataItem(id);
-                        if (item != null && item.IsDeviceVariable && !Equals(item.ValueObject, item.ValueObjectOnline) && !differing.Contains(item.Name))
+                        if (cmd.Validate && item != null && item.IsDeviceVariable && !Equals(item.ValueObject, item.ValueObjectOnline) && !differing.Contains(item.Name))
                         {
                             differing.Add(item.Name);
                             item.SetToBeWrittenState(true);
@@ -252,7 +277,10 @@ namespace SELBERO.DTM.BusinessObject
         public override void OnUIWrite(CWGenericDataType obj)
         {
             DataItem item = GetDataItem(obj.Name);
-            item?.OnUIItemChanged();
+            if (item != null)
+            {
+                item.OnUIItemChanged();
+            }
         }
 
         protected override void OnPersistentDataLoaded()
@@ -282,7 +310,10 @@ namespace SELBERO.DTM.BusinessObject
         public void OpenModalDialog(int functionid)
         {
             var events = ((IBaseDtmAccess)DTMModule).FDTContainer as Jigfdt.Fdt100.IDtmEvents;
-            events?.OnOpenFunction(DTMModule.SystemTag, functionid, true);
+            if (events != null)
+            {
+                events.OnOpenFunction(DTMModule.SystemTag, functionid, true);
+            }
         }
         #endregion
 
@@ -312,8 +343,18 @@ namespace SELBERO.DTM.BusinessObject
         /// </summary>
         public override string GetDocumentation(int functionId)
         {
-            var function = m_Functions.Find(f => f.Id == functionId) as UIStandardFunction;
-            PrintRootMenu root = function?.PrintVariable == null ? null : m_PrintMenus.Find(m => m.Name == function.PrintVariable.ToString());
+            var function = FindFunction(functionId) as UIStandardFunction;
+            PrintRootMenu root = null;
+            if (function != null && function.PrintVariable != null)
+            {
+                foreach (PrintRootMenu menu in m_PrintMenus)
+                {
+                    if (root == null && menu.Name == function.PrintVariable.ToString())
+                    {
+                        root = menu;
+                    }
+                }
+            }
             if (root == null)
             {
                 return "";
@@ -348,19 +389,33 @@ namespace SELBERO.DTM.BusinessObject
                 return "";
             }
             CWGenericDataType obj = GetObject(v.Dataset, item.Id);
-            string text = obj?.String ?? "";
-            DianavLocEnumItem entry = Language.GetEnumItems(item.Name, DTMModule.LanguageId, "GLOBAL").Find(e => e.Id.ToString() == text);
-            if (entry != null)
+            string text = (obj != null ? obj.String : null) ?? "";
+            foreach (DianavLocEnumItem entry in Language.GetEnumItems(item.Name, DTMModule.LanguageId, "GLOBAL"))
             {
-                text = entry.Text;
+                if (entry.Id.ToString() == text)
+                {
+                    text = entry.Text;
+                    break;
+                }
             }
-            return v.WithUnit && !string.IsNullOrEmpty(obj?.Unit) ? text + " " + obj.Unit : text;
+            return v.WithUnit && obj != null && !string.IsNullOrEmpty(obj.Unit) ? text + " " + obj.Unit : text;
         }
 
         public override bool InvokeFunction(int functionId)
         {
-            BaseFunction f = m_Functions.Find(x => x.Id == functionId);
+            BaseFunction f = FindFunction(functionId);
             return f != null && f.Execute();
+        }
+        private BaseFunction FindFunction(int functionId)
+        {
+            foreach (BaseFunction f in m_Functions)
+            {
+                if (f.Id == functionId)
+                {
+                    return f;
+                }
+            }
+            return null;
         }
         #endregion
 
@@ -382,12 +437,16 @@ namespace SELBERO.DTM.BusinessObject
             {
                 item.OnCommunicationSet();
             }
-            OnlineChanged?.Invoke(this, EventArgs.Empty);
+            EventHandler handler = OnlineChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
             foreach (CyclicCmdReader reader in m_CyclicReaders)
             {
                 reader.Start();
             }
-            RunBlock(enumBaseBlockType.Connect, m_CmdList.Where(c => c.Upload), false);
+            RunBlock(enumBaseBlockType.Connect, m_CmdList.FindAll(IsUploadCmd), false);
         }
         public virtual void OnCommunicationReleased()
         {
@@ -400,18 +459,39 @@ namespace SELBERO.DTM.BusinessObject
                 item.OnCommunicationReleased();
             }
             IsOnline = false;
-            OnlineChanged?.Invoke(this, EventArgs.Empty);
+            EventHandler handler = OnlineChanged;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
 
         /// <summary>Reads every command with upload into the online values.</summary>
         public void PerformUpload()
         {
-            RunBlock(enumBaseBlockType.Upload, m_CmdList.Where(c => c.Upload), false);
+            RunBlock(enumBaseBlockType.Upload, m_CmdList.FindAll(IsUploadCmd), false);
         }
         /// <summary>Writes every changed device parameter that has a download command.</summary>
         public void PerformDownload()
         {
-            RunBlock(enumBaseBlockType.Download, m_CmdList.Where(c => c.Download && c.VarIds.Any(id => GetDataItem(id)?.HasToBeWritten == true)), true);
+            RunBlock(enumBaseBlockType.Download, m_CmdList.FindAll(IsChangedDownloadCmd), true);
+        }
+        private static bool IsUploadCmd(BaseCmd cmd)
+        {
+            return cmd.Upload;
+        }
+        /// <summary>A download command with a value to be written.</summary>
+        private bool IsChangedDownloadCmd(BaseCmd cmd)
+        {
+            foreach (int id in cmd.VarIds)
+            {
+                DataItem item = GetDataItem(id);
+                if (cmd.Download && item != null && item.HasToBeWritten)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private void RunBlock(enumBaseBlockType type, IEnumerable<BaseCmd> cmds, bool write)
@@ -463,7 +543,16 @@ namespace SELBERO.DTM.BusinessObject
                 }
                 return;
             }
-            string name = string.Join(", ", cmd.VarIds.Select(id => GetDataItem(id)).Where(i => i != null).Select(i => GetLangString(i.Name, i.Name)));
+            List<string> names = new List<string>();
+            foreach (int id in cmd.VarIds)
+            {
+                DataItem item = GetDataItem(id);
+                if (item != null)
+                {
+                    names.Add(GetLangString(item.Name, item.Name));
+                }
+            }
+            string name = string.Join(", ", names);
             ReportCmdError(entry.Item2, name, TInfo.ErrorInfo != "" ? TInfo.ErrorInfo : TInfo.CommError.ToString());
         }
 
@@ -477,12 +566,16 @@ namespace SELBERO.DTM.BusinessObject
                 (block.BlockType == enumBaseBlockType.Connect || block.BlockType == enumBaseBlockType.Upload))
             {
                 bool equal = ValidateOnlineOfflineData();
-                BaseFunction check = m_Functions.Find(f => f.FunctionType == enumFunctionType.BeforeOnline);
+                BaseFunction check = m_Functions.Find(IsBeforeOnline);
                 if (!equal && block.BlockType == enumBaseBlockType.Connect && check != null)
                 {
                     OpenModalDialog(check.Id);
                 }
             }
+        }
+        private static bool IsBeforeOnline(BaseFunction f)
+        {
+            return f.FunctionType == enumFunctionType.BeforeOnline;
         }
         #endregion
     }

@@ -38,7 +38,11 @@ namespace SELBERO.DTM.BusinessObject
                 if (m_Enabled != value)
                 {
                     m_Enabled = value;
-                    EnabledChanged?.Invoke(this, EventArgs.Empty);
+                    EventHandler handler = EnabledChanged;
+                    if (handler != null)
+                    {
+                        handler(this, EventArgs.Empty);
+                    }
                 }
             }
         }
@@ -53,11 +57,18 @@ namespace SELBERO.DTM.BusinessObject
         internal void Start()
         {
             m_Busy = false;
-            m_Timer = m_Timer ?? new Timer(_ => new clsAsyncJob(0, "Cyclic read", job => Read()).Start(), null, m_Period, m_Period);
+            m_Timer = m_Timer ?? new Timer(Timer_Elapsed, null, m_Period, m_Period);
+        }
+        private void Timer_Elapsed(object state)
+        {
+            new clsAsyncJob(0, "Cyclic read", Read).Start();
         }
         internal void Stop()
         {
-            m_Timer?.Dispose();
+            if (m_Timer != null)
+            {
+                m_Timer.Dispose();
+            }
             m_Timer = null;
             // Sampling that the user started ends with the connection.
             if (m_UserStarted)
@@ -67,7 +78,7 @@ namespace SELBERO.DTM.BusinessObject
             }
         }
 
-        private void Read()
+        private void Read(clsAsyncJob job)
         {
             if (m_Timer == null || !m_Enabled || !m_Dtm.CommModule.IsConnected)
             {

@@ -53,7 +53,11 @@ namespace SELBERO.DTM.Communication
 
         protected void ConnectRequestFailed(string reason)
         {
-            OnConnectRequestFailed?.Invoke(reason);
+            DelegateOnConnectRequestFailed handler = OnConnectRequestFailed;
+            if (handler != null)
+            {
+                handler(reason);
+            }
         }
     }
 
@@ -80,7 +84,7 @@ namespace SELBERO.DTM.Communication
         }
 
         public string[] SupportedProtocolIds { get; private set; }
-        public CommConfiguration Configuration { get; } = new CommConfiguration();
+        public CommConfiguration Configuration { get; private set; } = new CommConfiguration();
         public BaseBo BOModule
         {
             get { return ((DeviceDTM)DTMModule).BOModule; }
@@ -100,7 +104,8 @@ namespace SELBERO.DTM.Communication
             GetCommunicationHelpers(ProtocolId, out converter, out validator);
             XMLConverter = converter;
             Validator = validator;
-            BusAddress = BOModule.GetExtensionVar(enumExtensionVariable.FlatDevice_UserdefinedBusinformation)?.ValueString ?? "";
+            DataItem address = BOModule.GetExtensionVar(enumExtensionVariable.FlatDevice_UserdefinedBusinformation);
+            BusAddress = (address != null ? address.ValueString : null) ?? "";
             return XMLConverter != null;
         }
 
@@ -142,7 +147,10 @@ namespace SELBERO.DTM.Communication
             {
                 item.Info.CommError = COMMUNICATION_ERROR.CW_COMM_REMOTE_ERROR;
             }
-            item.Callback?.Invoke(item.Info);
+            if (item.Callback != null)
+            {
+                item.Callback(item.Info);
+            }
         }
 
         /// <summary>Runs the transaction on the device and fills its answer; false when it failed.</summary>

@@ -93,7 +93,14 @@ namespace SELBERO.DTM.DeviceDescription
 
         public DeviceDescriptor GetDescriptionByName(string name)
         {
-            return Find(d => d.DeviceName == name);
+            foreach (DeviceDescriptor d in this)
+            {
+                if (d.DeviceName == name)
+                {
+                    return d;
+                }
+            }
+            return null;
         }
     }
 }

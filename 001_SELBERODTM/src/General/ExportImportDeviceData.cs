@@ -26,18 +26,26 @@ namespace SELBERO.DTM.General
         public bool OnlyExportVariablesWithAssociatedCmd { get; set; } = true;
         public string CSVSeparator { get; set; } = ";";
 
-        private IEnumerable<DataItem> Items(string variablename)
+        private List<DataItem> Items(string variablename)
         {
-            if (!string.IsNullOrEmpty(variablename))
+            var ids = new HashSet<int>();
+            foreach (BaseCmd cmd in m_Bo.CmdList)
             {
-                return m_Bo.DataItemList.Where(i => i.Name == variablename);
+                if (cmd.Download)
+                {
+                    ids.UnionWith(cmd.VarIds);
+                }
             }
-            if (OnlyExportVariablesWithAssociatedCmd)
+            var items = new List<DataItem>();
+            foreach (DataItem item in m_Bo.DataItemList)
             {
-                var ids = new HashSet<int>(m_Bo.CmdList.Where(c => c.Download).SelectMany(c => c.VarIds));
-                return m_Bo.DataItemList.Where(i => ids.Contains(i.Id));
+                if (!string.IsNullOrEmpty(variablename) ? item.Name == variablename :
+                    OnlyExportVariablesWithAssociatedCmd ? ids.Contains(item.Id) : item.IsDeviceVariable || item.IsPersistent)
+                {
+                    items.Add(item);
+                }
             }
-            return m_Bo.DataItemList.Where(i => i.IsDeviceVariable || i.IsPersistent);
+            return items;
         }
 
         /// <summary>Asks for the file, then saves.</summary>
@@ -54,7 +62,12 @@ namespace SELBERO.DTM.General
 
         public void ExportToFile(string filename, enumExportType type, string variablename)
         {
-            File.WriteAllLines(filename, Items(variablename).Select(i => i.Name + CSVSeparator + i.ExportValueString));
+            var lines = new List<string>();
+            foreach (DataItem item in Items(variablename))
+            {
+                lines.Add(item.Name + CSVSeparator + item.ExportValueString);
+            }
+            File.WriteAllLines(filename, lines);
         }
 
         /// <summary>Asks for the file, then loads.</summary>
@@ -93,7 +106,7 @@ namespace SELBERO.DTM.General
                 m_Bo.ErrorMessage(string.IsNullOrEmpty(errormessage) ? "Invalid file: " + filename : errormessage);
                 return false;
             }
-            foreach (DataItem item in Items(variablename).ToList())
+            foreach (DataItem item in Items(variablename))
             {
                 string value;
                 if (values.TryGetValue(item.Name, out value))

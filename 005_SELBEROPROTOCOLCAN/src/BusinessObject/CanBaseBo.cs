@@ -34,7 +34,8 @@ namespace SELBERO.PROTOCOL.CAN.BusinessObject
             cmd.Validate = validate;
             base.AddCmd(cmd);
             CanValueDescriptor value;
-            var list = m_UseCanValueList ? (DeviceDescriptor as CanDeviceDescriptor)?.CanValueList : null;
+            CanDeviceDescriptor descriptor = m_UseCanValueList ? DeviceDescriptor as CanDeviceDescriptor : null;
+            var list = descriptor != null ? descriptor.CanValueList : null;
             if (list != null && list.TryGetValue(CanBaseCmd.GetHashKey(cmd.Index, cmd.SubIndex), out value) && !string.IsNullOrEmpty(value.DefaultValue))
             {
                 foreach (int id in cmd.VarIds)

@@ -25,7 +25,7 @@ namespace SELBERO.PROTOCOL.CAN.Cmds
             SubIndex = subindex;
         }
         protected CanBaseCmd(BaseBo bo, ushort index, byte subindex, params Enum[] vars)
-            : this(bo, index, subindex, vars.Select(v => Convert.ToInt32(v)).ToArray())
+            : this(bo, index, subindex, Array.ConvertAll<Enum, int>(vars, Convert.ToInt32))
         {
         }
 
@@ -157,7 +157,8 @@ namespace SELBERO.PROTOCOL.CAN.Cmds
         public CanCmdString(BaseBo bo, ushort index, byte subindex, Enum var) : base(bo, index, subindex, var) { }
         protected override byte[] GetCmdData()
         {
-            return Encoding.UTF8.GetBytes(GetObject(0)?.String ?? "");
+            CWGenericDataType var = GetObject(0);
+            return Encoding.UTF8.GetBytes((var != null ? var.String : null) ?? "");
         }
         protected override bool SetCmdData(byte[] response)
         {

@@ -97,7 +97,16 @@ namespace SELBERO.PF.MWC25M.UI
         /// </summary>
         private void button_Click(object sender, EventArgs e)
         {
-            BeginInvoke(new MethodInvoker(() => FindForm()?.Close()));
+            BeginInvoke(new MethodInvoker(CloseForm));
+        }
+
+        private void CloseForm()
+        {
+            Form form = FindForm();
+            if (form != null)
+            {
+                form.Close();
+            }
         }
     }
 }

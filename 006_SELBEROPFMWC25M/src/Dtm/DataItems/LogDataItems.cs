@@ -58,8 +58,12 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
                 m_Writer.WriteLine("Time;Distance;Velocity;Signal quality");
                 m_Writer.Flush();
             }
-            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException)
+            catch (Exception ex)
             {
+                if (!(ex is IOException || ex is UnauthorizedAccessException || ex is ArgumentException || ex is NotSupportedException))
+                {
+                    throw;
+                }
                 m_Writer = null;
                 m_Bo.ErrorMessage(m_Bo.GetLangStringMsg(VAR.MsgLogWriteError.ToString(), ex.Message));
                 return;
@@ -87,7 +91,10 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
         public void Stop()
         {
             m_Bo.GetDataItem(VAR.VarTrendData).OnlineItemChanged -= OnRecord;
-            m_Writer?.Dispose();
+            if (m_Writer != null)
+            {
+                m_Writer.Dispose();
+            }
             m_Writer = null;
             m_Bo.GetDataItem<int>(VAR.VarLogActive).Value = 0;
         }
@@ -146,8 +153,12 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
                 }
                 m_Writer.Flush();
             }
-            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException || ex is NullReferenceException)
+            catch (Exception ex)
             {
+                if (!(ex is IOException || ex is ObjectDisposedException || ex is NullReferenceException))
+                {
+                    throw;
+                }
                 Stop();
                 m_Bo.ErrorMessage(m_Bo.GetLangStringMsg(VAR.MsgLogWriteError.ToString(), ex.Message));
             }

@@ -81,9 +81,22 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
             string text = File.ReadAllText(filename).Replace("\r", "");
             DateTime time;
             float number;
+            bool valid = false;
             // A valid record as the page reads it: the time stamp, distance, velocity and signal quality.
-            if (!text.Split('\n').Select(l => l.Split('|')).Any(v => v.Length >= 4 && DateTime.TryParseExact(v[0], "yyyy/MM/dd HH:mm:ss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None, out time)
-                && v.Skip(1).Take(3).All(n => float.TryParse(n, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number))))
+            foreach (string line in text.Split('\n'))
+            {
+                string[] v = line.Split('|');
+                valid = v.Length >= 4 && DateTime.TryParseExact(v[0], "yyyy/MM/dd HH:mm:ss.fff", CultureInfo.InvariantCulture, DateTimeStyles.None, out time);
+                for (int n = 1; valid && n < 4; n++)
+                {
+                    valid = float.TryParse(v[n], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out number);
+                }
+                if (valid)
+                {
+                    break;
+                }
+            }
+            if (!valid)
             {
                 m_Bo.ErrorMessage(m_Bo.GetLangStringMsg(VAR.MsgDataFileLoadErrorNoTrendInformation.ToString(), ""));
                 return false;

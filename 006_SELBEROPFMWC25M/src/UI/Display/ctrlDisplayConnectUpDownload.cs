@@ -55,13 +55,23 @@ namespace SELBERO.PF.MWC25M.UI.Display
             {
                 if (name != "" && !m_LabelList.ContainsKey(name))
                 {
-                    m_LabelList[name] = DisplayManager.AddUIDataItem(enumDataset.Variable, name, (i, a) => ShowValues(), enumVarAttribute.Label, enumVarAttribute.EnumItemList);
+                    m_LabelList[name] = DisplayManager.AddUIDataItem(enumDataset.Variable, name, Label_Update, enumVarAttribute.Label, enumVarAttribute.EnumItemList);
                     var value = new clsValue(name);
-                    value.ValueUpdated += (s, e) => ShowValues();
+                    value.ValueUpdated += new EventHandler(Value_ValueUpdated);
                     m_ValueList.Add(value);
                     value.Initialize(DisplayManager);
                 }
             }
+            ShowValues();
+        }
+
+        private void Label_Update(UIDataItem item, enumVarAttribute attribute)
+        {
+            ShowValues();
+        }
+
+        private void Value_ValueUpdated(object sender, EventArgs e)
+        {
             ShowValues();
         }
 
@@ -88,8 +98,17 @@ namespace SELBERO.PF.MWC25M.UI.Display
         private static string ValueText(UIDataItem label, object value)
         {
             string text = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
-            EnumItem entry = label.EnumItems != "" ? label.EnumItemList.Find(e => e.Id.ToString() == text) : null;
-            return entry != null ? entry.Text : text;
+            if (label.EnumItems != "")
+            {
+                foreach (EnumItem entry in label.EnumItemList)
+                {
+                    if (entry.Id.ToString() == text)
+                    {
+                        return entry.Text;
+                    }
+                }
+            }
+            return text;
         }
 
         /// <summary>A button answers with the action in its Tag and closes the dialog window.</summary>

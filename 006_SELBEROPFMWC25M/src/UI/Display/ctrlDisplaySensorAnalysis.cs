@@ -33,7 +33,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 		private bool m_Zoom;
 		private int m_RangeMax = 25000;
 		private readonly Dictionary<string, string> m_Labels = new Dictionary<string, string>();
-		private static readonly StringFormat s_Center = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+		private static readonly StringFormat m_Center = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
 		#endregion
 
 		#region Controls
@@ -121,7 +121,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			this.diagram.Dock = DockStyle.Fill;
 			this.diagram.Paint += new PaintEventHandler(this.diagram_Paint);
 			this.diagram.MouseClick += new MouseEventHandler(this.diagram_MouseClick);
-			this.diagram.Resize += (s, e) => this.diagram.Invalidate();
+			this.diagram.Resize += new EventHandler(this.diagram_Resize);
 			//
 			// ctrlDisplaySensorAnalysis
 			//
@@ -189,7 +189,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 
 		private string SampleData()
 		{
-			return string.Concat(m_Samples.Select(s => s.ToString()));
+			return string.Concat(m_Samples);
 		}
 
 		/// <summary>Each echo goes to the nearest one within CECHO_TOLERANCE, else is a new one.</summary>
@@ -198,8 +198,14 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			m_Samples.Add(sample);
 			foreach (EchoInfo echo in sample.EchoList)
 			{
-				EchoInfoCalc calc = m_EchoList.Where(e => Math.Abs(e.Distance - echo.Distance) <= CECHO_TOLERANCE)
-					.OrderBy(e => Math.Abs(e.Distance - echo.Distance)).FirstOrDefault();
+				EchoInfoCalc calc = null;
+				foreach (EchoInfoCalc e in m_EchoList)
+				{
+					if (Math.Abs(e.Distance - echo.Distance) <= CECHO_TOLERANCE && (calc == null || Math.Abs(e.Distance - echo.Distance) < Math.Abs(calc.Distance - echo.Distance)))
+					{
+						calc = e;
+					}
+				}
 				if (calc == null)
 				{
 					m_EchoList.Add(new EchoInfoCalc(echo));
@@ -209,7 +215,12 @@ namespace SELBERO.PF.MWC25M.UI.Display
 					calc.AddEchoInfo(echo);
 				}
 			}
-			m_EchoList.Sort((a, b) => a.Distance.CompareTo(b.Distance));
+			m_EchoList.Sort(CompareDistance);
+		}
+
+		private static int CompareDistance(EchoInfoCalc a, EchoInfoCalc b)
+		{
+			return a.Distance.CompareTo(b.Distance);
 		}
 
 		private void ClearDiagram()
@@ -361,12 +372,27 @@ namespace SELBERO.PF.MWC25M.UI.Display
 		/// <summary>A click next to an echo selects it.</summary>
 		private void diagram_MouseClick(object sender, MouseEventArgs e)
 		{
-			EchoInfoCalc echo = m_EchoList.OrderBy(i => Math.Abs(XPos(i.Distance) - e.X)).FirstOrDefault();
+			EchoInfoCalc echo = null;
+			float nearest = 0;
+			foreach (EchoInfoCalc i in m_EchoList)
+			{
+				float d = Math.Abs(XPos(i.Distance) - e.X);
+				if (echo == null || d < nearest)
+				{
+					echo = i;
+					nearest = d;
+				}
+			}
 			if (echo != null && Math.Abs(XPos(echo.Distance) - e.X) <= 6)
 			{
 				m_SelectedEcho = echo;
 				UpdateDisplay();
 			}
+		}
+
+		private void diagram_Resize(object sender, EventArgs e)
+		{
+			diagram.Invalidate();
 		}
 
 		private void diagram_Paint(object sender, PaintEventArgs e)
@@ -380,15 +406,15 @@ namespace SELBERO.PF.MWC25M.UI.Display
 				int y = area.Bottom - n * area.Height / 5;
 				g.DrawLine(Pens.Gainsboro, x, area.Top, x, area.Bottom);
 				g.DrawLine(Pens.Gainsboro, area.Left, y, area.Right, y);
-				g.DrawString(Text(range[0] + n * (range[1] - range[0]) / 5), Font, Brushes.Black, x, area.Bottom + 10, s_Center);
+				g.DrawString(Text(range[0] + n * (range[1] - range[0]) / 5), Font, Brushes.Black, x, area.Bottom + 10, m_Center);
 				g.DrawString(Text(n * CAMPLITUDE_MAX / 5), Font, Brushes.Black, 20, y - 7);
 			}
 			g.DrawRectangle(Pens.Gray, area);
-			g.DrawString(GetLabel(VAR.LabelEchoDistance), Font, Brushes.Black, area.Left + area.Width / 2, area.Bottom + 30, s_Center);
+			g.DrawString(GetLabel(VAR.LabelEchoDistance), Font, Brushes.Black, area.Left + area.Width / 2, area.Bottom + 30, m_Center);
 			g.DrawString(GetLabel(VAR.LabelAmplitude), Font, Brushes.Black, 5, 4);
 			if (m_EchoList.Count == 0)
 			{
-				g.DrawString(GetLabel(VAR.LabelNoEcho), Font, Brushes.Gray, area, s_Center);
+				g.DrawString(GetLabel(VAR.LabelNoEcho), Font, Brushes.Gray, area, m_Center);
 			}
 			foreach (EchoInfoCalc echo in m_EchoList)
 			{

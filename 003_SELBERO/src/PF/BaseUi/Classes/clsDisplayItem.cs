@@ -39,9 +39,9 @@ namespace SELBERO.PF.BaseUi.Classes
         }
         public List<clsDisplayItem> VisibleChildList
         {
-            get { return m_ChildList.FindAll(i => i.IsVisible); }
+            get { return m_ChildList.FindAll(IsVisibleItem); }
         }
-        public List<clsTileDescriptionItem> TileDescriptionItemList { get; } = new List<clsTileDescriptionItem>();
+        public List<clsTileDescriptionItem> TileDescriptionItemList { get; private set; } = new List<clsTileDescriptionItem>();
         #endregion
 
         /// <summary>Raised when the caption or a description row changes.</summary>
@@ -58,7 +58,7 @@ namespace SELBERO.PF.BaseUi.Classes
         public clsDisplayItem AddTileDescription(string variablename, enumDataset dataset, enumTileItemValueType labelvaluetype)
         {
             var row = new clsTileDescriptionItem(variablename, dataset, labelvaluetype);
-            row.Updated += (s, e) => OnItemUpdated();
+            row.Updated += new EventHandler(Row_Updated);
             TileDescriptionItemList.Add(row);
             return this;
         }
@@ -86,9 +86,23 @@ namespace SELBERO.PF.BaseUi.Classes
             }
         }
 
+        private static bool IsVisibleItem(clsDisplayItem item)
+        {
+            return item.IsVisible;
+        }
+
+        private void Row_Updated(object sender, EventArgs e)
+        {
+            OnItemUpdated();
+        }
+
         private void OnItemUpdated()
         {
-            ItemUpdated?.Invoke(this, EventArgs.Empty);
+            EventHandler handler = ItemUpdated;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
         #endregion
     }

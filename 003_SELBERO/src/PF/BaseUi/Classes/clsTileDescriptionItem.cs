@@ -52,8 +52,14 @@ namespace SELBERO.PF.BaseUi.Classes
             string value = Convert.ToString(item.Value, CultureInfo.InvariantCulture);
             if ((LabelValueType & enumTileItemValueType.ValueEnum) == enumTileItemValueType.ValueEnum)
             {
-                EnumItem enumitem = item.EnumItemList.Find(i => i.Id == item.Value.ToInt());
-                value = enumitem != null ? enumitem.Text : value;
+                foreach (EnumItem enumitem in item.EnumItemList)
+                {
+                    if (enumitem.Id == item.Value.ToInt())
+                    {
+                        value = enumitem.Text;
+                        break;
+                    }
+                }
             }
             if ((LabelValueType & enumTileItemValueType.Unit) != 0 && item.Unit != "")
             {
@@ -62,7 +68,11 @@ namespace SELBERO.PF.BaseUi.Classes
             Label = item.Label;
             DisplayValue = value;
             IsVisible = item.IsVisible;
-            Updated?.Invoke(this, EventArgs.Empty);
+            EventHandler handler = Updated;
+            if (handler != null)
+            {
+                handler(this, EventArgs.Empty);
+            }
         }
     }
 }

@@ -6,17 +6,17 @@ namespace SELBERO.PF.BaseUi.Properties
     /// <summary>The images of Resources.resx.</summary>
     internal static class Resources
     {
-        private static ResourceManager s_ResourceManager;
+        private static ResourceManager m_ResourceManager;
 
         internal static ResourceManager ResourceManager
         {
             get
             {
-                if (s_ResourceManager == null)
+                if (m_ResourceManager == null)
                 {
-                    s_ResourceManager = new ResourceManager("SELBERO.PF.BaseUi.Properties.Resources", typeof(Resources).Assembly);
+                    m_ResourceManager = new ResourceManager("SELBERO.PF.BaseUi.Properties.Resources", typeof(Resources).Assembly);
                 }
-                return s_ResourceManager;
+                return m_ResourceManager;
             }
         }
 
