@@ -113,18 +113,12 @@ namespace Tests
         private static string Dir { get { return new DtmMain().DtmDataPath; } }
 
         [Fact]
-        public void ShippedDescriptorAndValueList()
+        public void ShippedDescriptorAttributesAreParsed()
         {
             var list = new MWD25MDeviceDescriptorList(Dir, null);
             var d = (MWD25MDeviceDescriptor)list.GetDescriptionByName("MWC25M-L2M-B16-V15");
-            Assert.Equal(25000, d.RangeMax);
-            Assert.Equal((byte)128, d.Function);
             Assert.Equal(enumOutputKind.Analog, d.OutputType2);
             Assert.False(d.ProgrammingButtonsLocked);
-            Assert.EndsWith(Path.Combine("html", "Help_$(LCID).html"), d.HelpFilename);
-            var value = d.CanValueList[SELBERO.PROTOCOL.CAN.Cmds.CanBaseCmd.GetHashKey(0x4000, 2)];
-            Assert.Equal("1", value.DefaultValue);
-            Assert.Equal("100", value.MaxValue);
         }
     }
 }

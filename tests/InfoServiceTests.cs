@@ -1,17 +1,13 @@
 using System;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Windows.Forms;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using SELBERO.DTM.DataItems;
 using SELBERO.DTM.General;
-using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.MWC25M.Dtm;
 using SELBERO.PF.MWC25M.UI.Controls;
 using Xunit;

@@ -1,17 +1,11 @@
 using System;
-using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.InteropServices;
-using System.Threading;
 using System.Windows.Forms;
-using CodeWrights.JobManager;
 using FrameStandIn;
 using Jigfdt.Fdt100;
 using SELBERO.BaseUI.GenericControl;
-using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.MWC25M.Dtm;
 using SELBERO.PF.MWC25M.UI.Controls;
 using Xunit;
