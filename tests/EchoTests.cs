@@ -19,7 +19,6 @@ namespace Tests
     // J9: the Analysis page samples, shows, saves and loads the sensor's echoes.
     public class EchoTests
     {
-        private static BaseButton Button(Control page, VAR var) { return Find<BaseButton>(page).Single(b => b.VariableName == var.ToString()); }
         private static int Samples(Control page) { return int.Parse(page.Controls.Find("lblSampleCountValue", true).Single().Text); }
         private static DtmBo Connect(DtmMain dtm, MWC25MSensor sensor)
         {

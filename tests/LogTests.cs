@@ -25,7 +25,6 @@ namespace Tests
         private static void Press(DtmMain dtm, VAR var) { dtm.BOModule.GetDataItem(var).OnUIItemChanged(); }
         private static int Active(DtmMain dtm) { return dtm.BOModule.GetDataItem<int>(VAR.VarLogActive).Value; }
 
-        private static BaseButton Button(Control root, VAR var) { return Find<BaseButton>(root).Single(b => b.VariableName == var.ToString()); }
         private static ctrlDTMVariableControl Field(Control root, VAR var) { return Find<ctrlDTMVariableControl>(root).Single(v => v.VariableName == var.ToString()); }
         private static void Enter(Control root, VAR var, string text)
         {

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Windows.Forms;
 using CodeWrights.JobManager;
 using Jigfdt.Fdt100;
+using SELBERO.BaseUI.GenericControl;
 using SELBERO.PF.BaseUi.UI.Container;
 using SELBERO.PF.MWC25M.Dtm;
 
@@ -70,6 +71,9 @@ namespace Tests
                 foreach (T t in Find<T>(c)) yield return t;
             }
         }
+
+        /// <summary>The button of an action variable.</summary>
+        internal static BaseButton Button(Control root, VAR var) { return Find<BaseButton>(root).Single(b => b.VariableName == var.ToString()); }
 
         /// <summary>Raises a control's protected On… event method, as the user's input does.</summary>
         public static void Raise(Control c, string method, EventArgs e)

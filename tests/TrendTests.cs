@@ -30,7 +30,6 @@ namespace Tests
         {
             return (ctrlDisplaySensorObservationTrend)Show(OpenConfiguration(dtm), "Observe");
         }
-        private static BaseButton Button(Control page, VAR var) { return Find<BaseButton>(page).Single(b => b.VariableName == var.ToString()); }
         private static ChartControl Chart(Control page, DockStyle dock) { return Find<ChartControl>(page).Single(c => c.Dock == dock); }
         private static ChartControl Main(Control page) { return Chart(page, DockStyle.Fill); }
         private static ChartControl Scroll(Control page) { return Chart(page, DockStyle.Bottom); }

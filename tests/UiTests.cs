@@ -24,7 +24,6 @@ namespace Tests
     // The configuration window as the frame opens it, its pages and the UI library calls.
     public class UiTests
     {
-        private static ctrlBaseContainerWithTree Open(DtmMain dtm) { return OpenConfiguration(dtm); }
         private static ctrlBaseDisplayControl Page(ctrlBaseContainerWithTree ctrl) { return Find<ctrlBaseDisplayControl>(ctrl).Single(); }
         private static ctrlDTMVariableControl VarControl(Control page, VAR var) { return Find<ctrlDTMVariableControl>(page).Single(v => v.VariableName == var.ToString()); }
         private static string LabelOf(ctrlDTMVariableControl v) { return v.Controls.OfType<Label>().Single(l => l.Dock == DockStyle.Left).Text; }
@@ -37,7 +36,7 @@ namespace Tests
         [Fact]
         public void J13_TreeTilesTabsAndHelpContextIds()
         {
-            var ctrl = Open(TestContainer.StartDtm(new TestContainer()));
+            var ctrl = OpenConfiguration(TestContainer.StartDtm(new TestContainer()));
             Assert.Equal(new[] { "Sensor information", "Configuration", "Analysis", "Observe", "Service", "Information" }, Find<TreeView>(ctrl).Single().Nodes.Cast<TreeNode>().Select(n => n.Text));
             Assert.Equal("DisplaySensorInformation", Page(ctrl).DisplayName);
 
@@ -71,7 +70,7 @@ namespace Tests
         public void J13_ConnectionAndLanguageReachThePages()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
-            var ctrl = Open(dtm);
+            var ctrl = OpenConfiguration(dtm);
             ((IDtm)dtm).SetCommunication(CanChannel.Create(new MWC25MSensor()));
             Assert.True(((IDtm)dtm).ConnectRequest());
             for (int i = 0; i < 200 && !ctrl.Connected; i++) { Application.DoEvents(); Thread.Sleep(20); }
@@ -94,7 +93,7 @@ namespace Tests
         public void J6_PagesShowLabelsValueListsAndWriteTheDtmValue()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
-            var ctrl = Open(dtm);
+            var ctrl = OpenConfiguration(dtm);
             Show(ctrl, "Configuration", "Sensor configuration");
             ctrlDTMVariableControl pgn = VarControl(Page(ctrl), VAR.VarTransmitPGN);
             ComboBox combo = pgn.Controls.OfType<ComboBox>().Single();
@@ -129,7 +128,7 @@ namespace Tests
         public void Rule_ReadOnlyHandlingAndVisibilityShowInTheControls()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
-            var ctrl = Open(dtm);
+            var ctrl = OpenConfiguration(dtm);
             Show(ctrl, "Configuration", "Sensor configuration");
             Select(ctrl, 1);
             ComboBox mode = VarControl(Page(ctrl), VAR.VarMeasurementMode).Controls.OfType<ComboBox>().Single();
@@ -148,7 +147,7 @@ namespace Tests
         public void J16_SelectionButtonsAndArrow()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
-            var ctrl = Open(dtm);
+            var ctrl = OpenConfiguration(dtm);
             DataItem led = dtm.BOModule.GetDataItem(VAR.VarLEDConfiguration);
             var buttons = new ctrlSelectionButtonContainer("Display", VAR.VarLEDConfiguration.ToString());
             ctrl.Controls.Add(buttons);
@@ -175,7 +174,7 @@ namespace Tests
         public void Rule_UIDataItemReportsChangesAndParsesValueLists()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
-            var ctrl = Open(dtm);
+            var ctrl = OpenConfiguration(dtm);
             var seen = new List<enumVarAttribute>();
             UIDataItem item = ctrl.DisplayManager.AddUIDataItem(enumDataset.Variable, VAR.VarFilterMode.ToString(), (i, a) => seen.Add(a),
                 enumVarAttribute.Label, enumVarAttribute.EnumItemList, enumVarAttribute.Value, enumVarAttribute.HasToBeWritten);

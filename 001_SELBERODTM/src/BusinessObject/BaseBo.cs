@@ -345,9 +345,10 @@ namespace SELBERO.DTM.BusinessObject
             {
                 foreach (PrintRootMenu menu in m_PrintMenus)
                 {
-                    if (root == null && menu.Name == function.PrintVariable.ToString())
+                    if (menu.Name == function.PrintVariable.ToString())
                     {
                         root = menu;
+                        break;
                     }
                 }
             }
@@ -479,10 +480,14 @@ namespace SELBERO.DTM.BusinessObject
         /// <summary>A download command with a value to be written.</summary>
         private bool IsChangedDownloadCmd(BaseCmd cmd)
         {
+            if (!cmd.Download)
+            {
+                return false;
+            }
             foreach (int id in cmd.VarIds)
             {
                 DataItem item = GetDataItem(id);
-                if (cmd.Download && item != null && item.HasToBeWritten)
+                if (item != null && item.HasToBeWritten)
                 {
                     return true;
                 }
