@@ -72,7 +72,9 @@ namespace Tests
             var info = (IDtmInformation2)dtm;
             Assert.Contains("canident:function=\"128\"", info.GetDeviceIdentificationInformation(request, J1939));
             Assert.Contains("canident:productCode=\"25\"", info.GetDeviceIdentificationInformation(request, "9A8863B0-AF3D-4107-A21E-93344CC6C6B0"));
-            Assert.Contains("fdt:manufacturerId=\"677\"", info.GetDeviceIdentificationInformation(request, "5ACF9421-8950-4d76-845D-0DBA019A4944"));
+            string canopen = info.GetDeviceIdentificationInformation(request, "5ACF9421-8950-4d76-845D-0DBA019A4944");
+            Assert.Contains("fdt:manufacturerId=\"677\"", canopen);
+            Assert.Contains("fdt:busCategory=\"5ACF9421-8950-4d76-845D-0DBA019A4944\"", canopen);
             Assert.Equal("", info.GetDeviceIdentificationInformation(request, "00000000-0000-0000-0000-000000000000"));
 
             string parameters = ((IDtmParameter)dtm).GetParameters("");
@@ -104,7 +106,8 @@ namespace Tests
         public void J1939NamePackingAndCsvRoundTrip()
         {
             var address = new CanJ1939AddressInfo(1, 2, 3, 4, 128, 5, 6, 677, 0x12345);
-            Assert.Equal(new byte[] { 0x45, 0xA3, 0x00, 0x54, 0x2E, 0x80, 0x08, 0xA3 }, address.J1939Name);
+            Assert.Equal(new byte[] { 0x45, 0x23, 0xA1, 0x54, 0x2E, 0x80, 0x08, 0xA3 }, address.J1939Name);
+            Assert.NotEqual(address.Hashkey, new CanJ1939AddressInfo(1, 2, 3, 4, 128, 5, 6, 677, 0x2345).Hashkey);
             string line = address.SerializeToCSVLine();
             Assert.Equal("J1939|1|2|3|4|128|5|6|677|74565", line);
             Assert.True(address.IsEqual(new CanJ1939AddressInfo(line)));
@@ -119,6 +122,14 @@ namespace Tests
             var d = (MWD25MDeviceDescriptor)list.GetDescriptionByName("MWC25M-L2M-B16-V15");
             Assert.Equal(enumOutputKind.Analog, d.OutputType2);
             Assert.False(d.ProgrammingButtonsLocked);
+
+            // a device list in another folder gets its own value list of the same name
+            string other = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            File.Copy(Path.Combine(Dir, "DeviceList.xml"), Path.Combine(other, "DeviceList.xml"));
+            File.WriteAllText(Path.Combine(other, "MWC25M-L2M-B16-V15.csv"), "Index;Subindex;Default;Min;Max\n22528;1;65281;65280;65535\n");
+            var d2 = (MWD25MDeviceDescriptor)new MWD25MDeviceDescriptorList(other, null).GetDescriptionByName("MWC25M-L2M-B16-V15");
+            string key = SELBERO.PROTOCOL.CAN.Cmds.CanBaseCmd.GetHashKey(0x5800, 1);
+            Assert.Equal(new[] { "65280", "65281" }, new[] { d.CanValueList[key].DefaultValue, d2.CanValueList[key].DefaultValue });
         }
     }
 }

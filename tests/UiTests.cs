@@ -52,13 +52,17 @@ namespace Tests
             Assert.IsType<ctrlTabViewContainer>(ctrl.DisplayControl);
             Assert.Equal(new[] { "Transmit PGN", "Evaluation", "LED configuration" }, Tabs(ctrl).Select(b => b.Text));
             Assert.Equal("html\\DisplayConfigurationCANJ1939.html", ctrl.HelpContextId);
+            ctrlBaseDisplayControl first = Page(ctrl);
             Select(ctrl, 1);
             Assert.Equal("html\\DisplayConfigurationSensor.html", ctrl.HelpContextId);
+            Assert.True(first.IsDisposed);
             Select(ctrl, 2);
             Assert.Equal("html\\DisplayConfigurationLED.html", ctrl.HelpContextId);
-            Assert.Equal("DisplaySensorConfigurationConfiguration", Page(ctrl).DisplayName);
+            ctrlBaseDisplayControl shown = Page(ctrl);
+            Assert.Equal("DisplaySensorConfigurationConfiguration", shown.DisplayName);
 
             Show(ctrl, "Observe");
+            Assert.True(shown.IsDisposed);
             Assert.Equal("html\\DisplaySensorObservationTrend.html", ctrl.HelpContextId);
             Show(ctrl, "Information");
             Assert.Equal(new[] { "J1939", "About" }, Find<ctrlTileButton>(ctrl).Select(t => t.DisplayItem.Caption));
@@ -168,6 +172,25 @@ namespace Tests
             arrow.Rotation = enumArrowRotation.Rotate90;
             Assert.True(path.IsVisible(40, 24));
             Assert.False(path.IsVisible(24, 8));
+
+            // tile rows without a label column are drawn one below the other
+            var item = new clsDisplayItem("Tile", enumTreeSymbol.None)
+                .AddTileDescription(VAR.VarTransmitPGN.ToString(), enumDataset.Variable, enumTileItemValueType.Value)
+                .AddTileDescription(VAR.VarMeasurementRate.ToString(), enumDataset.Variable, enumTileItemValueType.Value);
+            item.Initialize(ctrl.DisplayManager);
+            var tile = new ctrlTileButton();
+            tile.Initialize(item);
+            var ink = new List<int>();
+            using (var bitmap = new Bitmap(300, 200))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            using (var valueFont = new Font(tile.Font.FontFamily, 8))
+            {
+                typeof(Control).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tile, new object[] { new PaintEventArgs(g, new Rectangle(0, 0, 300, 200)) });
+                for (int y = 57; y < 195; y++)
+                    for (int x = 5; x < 240; x++)
+                        if (bitmap.GetPixel(x, y).A > 0) { ink.Add(y); break; }
+                Assert.True(ink.Max() - ink.Min() > valueFont.Height);
+            }
         }
 
         [Fact]
@@ -208,6 +231,12 @@ namespace Tests
             dtm.BOModule.GetDataItem(VAR.VarDeviceName).ValueObjectOnline = "MWC25M";
             manager.OnLanguageChange(1033);
             Assert.Equal(3, seen.Count);
+
+            // without language data the texts stay empty
+            var bare = new BaseDisplayManager(null, 1033, (SDKTYPELIBLib.ISDKManager)dtm.Components.GetComponent("SDKManager"));
+            UIDataItem led = bare.AddUIDataItem(enumDataset.Variable, VAR.VarLEDConfiguration.ToString(), (i, a) => { }, enumVarAttribute.Label, enumVarAttribute.ValidEnumItemList);
+            bare.OnLanguageChange(1031);
+            Assert.Equal("", led.Label + led.ValidEnumItems);
         }
     }
 }

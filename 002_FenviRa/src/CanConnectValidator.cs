@@ -94,7 +94,8 @@ namespace FenviRa
 
         /// <summary>
         /// Returns null once disposed. Otherwise it queues identity subindexes 1 to 3 first, then
-        /// the additional reads at subindex 0, and resets the error state for this run.
+        /// the additional reads at subindex 0, and resets the error state and read identity for
+        /// this run.
         /// </summary>
         public override TransactionQueue GetValidationTransactions()
         {
@@ -125,9 +126,13 @@ namespace FenviRa
                     }
                 }
 
-                // Clears any error left from an earlier validation so it cannot fail this one.
+                // Clears any error and identity left from an earlier validation so they cannot
+                // decide this one.
                 m_CommError = CCOMMERROR_NONE;
                 m_ErrorInfo = "";
+                m_ReadVendorId = 0;
+                m_ReadProductCode = 0;
+                m_ReadRevisionId = 0;
             }
 
             return ret;

@@ -57,10 +57,10 @@ namespace FenviRa
         }
 
         /// <summary>
-        /// Packs the fields into the 8-byte J1939 name. Byte 0 and bits 0 to 4 of byte 1 hold the
-        /// low identity bits, the 11-bit manufacturer code spans byte 1 bits 5 to 7 and byte 3, and
-        /// ECU and function instances share byte 4. Fields wider than their bit range are not shown
-        /// to be masked here.
+        /// Packs the fields into the 8-byte J1939 name. Bytes 0, 1 and bits 0 to 4 of byte 2 hold
+        /// the 21-bit identity number, the 11-bit manufacturer code spans byte 2 bits 5 to 7 and
+        /// byte 3, and ECU and function instances share byte 4. Fields wider than their bit range
+        /// are not shown to be masked here.
         /// </summary>
         public Byte[] J1939Name
         {
@@ -73,12 +73,12 @@ namespace FenviRa
                 ret[0] = ToolFunctions.LowByte(l_2BytesTmp);
                 // the least significant high nibble
                 ret[1] = ToolFunctions.HighByte(l_2BytesTmp);
+                // identity bits 16 to 20
+                ToolFunctions.PutBitRange(ref ret[2], 0, 4, ToolFunctions.LowByte((Int32)(IdentityNumber >> 16)));
 
                 // the least significant low nibbel of manufacturer code
                 Byte lByte = ToolFunctions.LowByte(ManufacturerCode);
-                // Manufacturer bits 0 to 2 overwrite the top three bits of the high identity byte
-                // copied just above.
-                ToolFunctions.PutBitRange(ref ret[1], 5, 7, ToolFunctions.GetBitRange(lByte, 0, 2));
+                ToolFunctions.PutBitRange(ref ret[2], 5, 7, ToolFunctions.GetBitRange(lByte, 0, 2));
                 ToolFunctions.PutBitRange(ref ret[3], 0, 4, ToolFunctions.GetBitRange(lByte, 3, 7));
 
                 // the high nibble

@@ -354,9 +354,15 @@ namespace SELBERO.BaseUI.Classes
 
         /// <summary>
         /// Raises the callback for every handled type, even when the fetched text is unchanged.
+        /// Without a localisation source it does nothing.
         /// </summary>
         private void TriggerLabelObserver(enumVarAttribute lbltype)
         {
+            if (m_UIData.DianavLoc == null)
+            {
+                // Without a localisation source the texts keep their empty defaults.
+                return;
+            }
             enumVarAttribute? eUpdateType = null;
             switch (lbltype)
             {

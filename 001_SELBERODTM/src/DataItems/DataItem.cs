@@ -829,8 +829,8 @@ namespace SELBERO.DTM.DataItems
             set
             {
                 m_WEBLink = value;
-                // The item is disabled offline when no link is given.
-                IsEnabledOffline = !string.IsNullOrEmpty(m_WEBLink);
+                // The item is disabled offline when no link is given, also before its object exists.
+                ReadOnlyOffline = string.IsNullOrEmpty(m_WEBLink) ? enumReadOnlyHandling.ReadOnly : enumReadOnlyHandling.ReadWrite;
             }
         }
     }

@@ -124,8 +124,8 @@ namespace SELBERO.PROTOCOL.CAN.DeviceDescription
         public byte ECUInstance { get; private set; }
 
         /// <summary>
-        /// Cache shared by all descriptors, keyed by value-list file name. It is locked while a
-        /// list loads, so each file is parsed once per process.
+        /// Cache shared by all descriptors, keyed by data folder, descriptor Id and value-list file
+        /// name. It is locked while a list loads, so each file is parsed once per process.
         /// </summary>
         private static Dictionary<string, Dictionary<string, CanValueDescriptor>> m_CanDescriptorList = new Dictionary<string, Dictionary<string, CanValueDescriptor>>();
         public Dictionary<string, CanValueDescriptor> CanValueList
@@ -135,11 +135,12 @@ namespace SELBERO.PROTOCOL.CAN.DeviceDescription
             {
                 if (!string.IsNullOrEmpty(CanValueListName) && m_CanValueList == null)
                 {
+                    string key = Path.Combine(Path.Combine(m_DataPath, Id), CanValueListName);
                     lock (m_CanDescriptorList)
                     {
-                        if (m_CanDescriptorList.ContainsKey(CanValueListName))
+                        if (m_CanDescriptorList.ContainsKey(key))
                         {
-                            m_CanValueList = m_CanDescriptorList[CanValueListName];
+                            m_CanValueList = m_CanDescriptorList[key];
                         }
                         else
                         {
@@ -163,7 +164,7 @@ namespace SELBERO.PROTOCOL.CAN.DeviceDescription
                                 }
                             }
 
-                            m_CanDescriptorList[CanValueListName] = m_CanValueList;
+                            m_CanDescriptorList[key] = m_CanValueList;
                         }
                     }
                 }

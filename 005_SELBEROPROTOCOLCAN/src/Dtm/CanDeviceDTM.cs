@@ -177,7 +177,7 @@ namespace SELBERO.PROTOCOL.CAN.Dtm
             {
                 strResult = @"<?xml version=""1.0"" ?>
 <FDT xmlns=""x-schema:FDTCANopenDeviceTypeIdentSchema.xml"" xmlns:canident=""x-schema:FDTCANopenIdentSchema.xml"" xmlns:fdt=""x-schema:FDTDataTypesSchema.xml"">
- <DeviceIdentifications fdt:busCategory=""9A8863B0-AF3D-4107-A21E-93344CC6C6B0"" >
+ <DeviceIdentifications fdt:busCategory=""5ACF9421-8950-4d76-845D-0DBA019A4944"" >
 ";
 
                 XmlSeeker xpath = new XmlSeeker(request);
@@ -257,8 +257,8 @@ namespace SELBERO.PROTOCOL.CAN.Dtm
             DataItem<string> item = this.BOModule.GetExtensionVar(enumExtensionVariable.FlatDevice_UserdefinedBusinformation) as DataItem<string>;
             if (item != null)
             {
-                // Parse or conversion errors are swallowed, so the stored value stays unchanged
-                // and the base result is still returned.
+                // On a parse or conversion error the stored value stays unchanged and false is
+                // returned.
                 try
                 {
                     if (item.Value.StartsWith("J1939|"))
@@ -312,6 +312,7 @@ namespace SELBERO.PROTOCOL.CAN.Dtm
                 }
                 catch (Exception)
                 {
+                    bResult = false;
                 }
             }
 

@@ -1041,7 +1041,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 							m_TimeIntervall = 1800000;
 							break;
 						case 9:
-							m_TimeIntervall = 3200000;
+							m_TimeIntervall = 3600000;
 							break;
 						default:
 							m_TimeIntervall = 0;

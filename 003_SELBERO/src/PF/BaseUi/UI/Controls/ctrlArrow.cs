@@ -75,6 +75,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 
         protected override void OnResize(EventArgs e)
         {
+            base.OnResize(e);
             RefreshArrow();
             this.Refresh();            
         }
@@ -200,6 +201,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
         protected override void Dispose(bool disposing)
 		{
 			if (disposing && components != null) components.Dispose();
+			if (disposing) m_GraphicsPath.Dispose();
 
 			base.Dispose(disposing);
 		}

@@ -70,9 +70,10 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             if (disposing)
             {
                 if (components != null) components.Dispose();
-                // Controls.Clear detaches the page without disposing it, so base disposal of child
-                // controls does not reach it.
+                // Controls.Clear detaches the page, so it is disposed here.
+                Control page = panelData.Controls.Count > 0 ? panelData.Controls[0] : null;
                 panelData.Controls.Clear();
+                if (page != null) page.Dispose();
             }
             m_Container = null;
             base.Dispose(disposing);
@@ -196,9 +197,10 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                     {
                         String helpcontextid = "";
                         panelData.Controls.Clear();
+                        if (ctrl != null) ctrl.Dispose();
                         // Runs when no page is shown, the shown child is not a display control, or
-                        // the container agreed to hide it. The old page is removed first, and a
-                        // null result leaves panelData empty.
+                        // the container agreed to hide it. The old page is removed and disposed
+                        // first, and a null result leaves panelData empty.
                         ctrl = m_Container.CreateControlInstance(button.DisplayItem);
                         if (ctrl != null)
                         {
@@ -226,8 +228,11 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                // The tab stays empty: no help page, and the user is told why.
+                m_Container.SetHelpContextId("");
+                MessageBox.Show(ex.Message);
             }
             // Every exception is caught above, so the flag is always cleared here.
             m_CheckedLocked = false;

@@ -48,6 +48,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             if (disposing)
             {
                 if (components != null) components.Dispose();
+                if (m_DisplayItem != null) m_DisplayItem.ItemUpdated -= m_DlgtTileButtonItemUpdated;
             }
 
             base.Dispose(disposing);
@@ -93,11 +94,12 @@ namespace SELBERO.PF.BaseUi.UI.Controls
         #region Public functions
 
         /// <summary>
-        /// Each call adds another ItemUpdated subscription, through which the tile repaints
-        /// whenever the item changes.
+        /// The tile follows the ItemUpdated event of the last item given, and repaints whenever
+        /// that item changes.
         /// </summary>
         public void Initialize(clsDisplayItem item)
         {
+            if (m_DisplayItem != null) m_DisplayItem.ItemUpdated -= m_DlgtTileButtonItemUpdated;
             m_DisplayItem = item;
             item.ItemUpdated += m_DlgtTileButtonItemUpdated;
         }
@@ -228,7 +230,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                                     }
                                     dr = new RectangleF(10 + left, top, this.btShowDisplay.Left + this.btShowDisplay.Width - left, valueheight);
                                     g.DrawString(item.DisplayValue, valueFont, forebrush, dr, format);
-                                    top += hpos;
+                                    top += Math.Max(hpos, valueheight);
                                 }
                             }
                         }
@@ -245,6 +247,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                         if (forebrush != null) forebrush.Dispose();
                     }
                 }
+                format.Dispose();
             }
         }
 
