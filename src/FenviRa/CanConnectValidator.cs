@@ -292,7 +292,7 @@ namespace FenviRa
         /// Uses -1 as "no error", which must stay outside the range of real COMMUNICATION_ERROR
         /// values.
         /// </summary>
-        private const COMMUNICATION_ERROR CCOMMERROR_NONE = (COMMUNICATION_ERROR)(-1);
+        private const COMMUNICATION_ERROR CCOMMERROR_NONE = CommunicationError.COMMUNICATIONERROR_NONE;
 
         private UInt32 m_VendorId;
         private UInt32 m_ProductCode;

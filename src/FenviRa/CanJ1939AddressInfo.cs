@@ -68,7 +68,7 @@ namespace FenviRa
             {
                 Byte[] ret = new byte[8];
 
-                Int32 l_2BytesTmp = ToolFunctions.LowWord((Int64)IdentityNumber);
+                Int32 l_2BytesTmp = ToolFunctions.LowWord(IdentityNumber);
                 // the least significant 16 bit of the Identity Number
                 ret[0] = ToolFunctions.LowByte(l_2BytesTmp);
                 // the least significant high nibble

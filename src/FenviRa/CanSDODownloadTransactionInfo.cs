@@ -13,14 +13,14 @@ namespace FenviRa
     {
         public static CanSDODownloadTransactionInfo MakeTransaction(
             string commref,
-            ushort readindex,
-            byte readsubindex,
+            ushort index,
+            byte subindex,
             byte[] datarequest)
         {
             return new CanSDODownloadTransactionInfo(
                 commref,
-                readindex,
-                readsubindex,
+                index,
+                subindex,
                 datarequest);
         }
 
@@ -29,16 +29,15 @@ namespace FenviRa
         /// </summary>
         public static CanSDODownloadTransactionInfo MakeTransaction(
             string commref,
-            ushort readindex,
-            byte readsubindex,
+            ushort index,
+            byte subindex,
             string datarequest)
         {
-            UTF8Encoding encoding = new UTF8Encoding();
             return new CanSDODownloadTransactionInfo(
                 commref,
-                readindex,
-                readsubindex,
-                encoding.GetBytes(datarequest));
+                index,
+                subindex,
+                new UTF8Encoding().GetBytes(datarequest));
         }
 
 

@@ -82,8 +82,7 @@ namespace FenviRa
                 string ret = "";
                 if (m_DataResponse != null && m_DataResponse.Length > 0)
                 {
-                    UTF8Encoding encoding = new UTF8Encoding();
-                    ret = encoding.GetString(m_DataResponse);
+                    ret = new UTF8Encoding().GetString(m_DataResponse);
                 }
                 return ret;
             }

@@ -77,13 +77,13 @@ namespace SELBERO.PROTOCOL.CAN.Communication
         {
             get
             {
-                List<CanEMCYInfo> CanEMCYList = null;
+                List<CanEMCYInfo> snapshot = null;
                 lock (m_LockObject)
                 {
-                    CanEMCYList = new List<CanEMCYInfo>(m_CanEMCYList);
+                    snapshot = new List<CanEMCYInfo>(m_CanEMCYList);
                 }
 
-                return CanEMCYList;
+                return snapshot;
             }
         }
 

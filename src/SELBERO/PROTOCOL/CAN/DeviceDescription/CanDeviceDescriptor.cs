@@ -145,14 +145,14 @@ namespace SELBERO.PROTOCOL.CAN.DeviceDescription
                         else
                         {
                             CsvSerializer<CanValueDescriptor> smCsvSerializer = new CsvSerializer<CanValueDescriptor>();
-                            string strCsvSerializer = Path.Combine(m_DataPath, CanValueListName);
+                            string strCsvFile = Path.Combine(m_DataPath, CanValueListName);
                             // Falls back to the subfolder named after the descriptor Id when the
                             // file is not in the data folder.
-                            if (!File.Exists(strCsvSerializer))
+                            if (!File.Exists(strCsvFile))
                             {
-                                strCsvSerializer = Path.Combine(Path.Combine(m_DataPath, Id), CanValueListName);
+                                strCsvFile = Path.Combine(Path.Combine(m_DataPath, Id), CanValueListName);
                             }
-                            IList<CanValueDescriptor> listCsv = smCsvSerializer.Deserialize(strCsvSerializer);
+                            IList<CanValueDescriptor> listCsv = smCsvSerializer.Deserialize(strCsvFile);
                             m_CanValueList = new Dictionary<string, CanValueDescriptor>();
                             foreach (CanValueDescriptor item in listCsv)
                             {
