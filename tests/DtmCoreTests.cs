@@ -90,7 +90,7 @@ namespace Tests
             Assert.Equal(31, "0x1F".ToInt());
             Assert.Equal(0, "abc".ToInt());
             Assert.Equal((byte)44, ToolFunctions.ToByte("300"));
-            Assert.Equal(1.5f, "1,5".ToUltraFloat());
+            Assert.Equal(1.5f, "1,5".ToFloatCommaOrPoint());
             Assert.Equal(0x1234, ((byte)0x12).MakeWord(0x34));
             Assert.Equal("0A10FF", ToolFunctions.ByteToHexString(ToolFunctions.ConvertStringToByteArray("0a 10 ff")));
             Assert.Equal(System.DayOfWeek.Friday, "friday".ParseEnum(System.DayOfWeek.Monday));

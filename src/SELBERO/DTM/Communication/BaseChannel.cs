@@ -76,8 +76,7 @@ namespace SELBERO.DTM.Communication
                 returnvalue = (result != null);
                 if (returnvalue)
                 {
-                    var conn = GetCommInfo(result.CommRef);
-                    result.ConnectInfo = conn;
+                    result.ConnectInfo = GetCommInfo(result.CommRef);
                     returnvalue = CommModule.TransactionRequest(result, m_ResponseDelegate);
                 }
             }

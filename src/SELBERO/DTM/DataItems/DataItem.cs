@@ -492,9 +492,7 @@ namespace SELBERO.DTM.DataItems
             }
 
             GenericDataObject = new CWGenericDataType(Name, DefaultValueObject, Unit, IsPersistent ? PERSISTENT.PERSISTENT_TO_XML : PERSISTENT.PERSISTENT_NONE);
-            ObjectChanged callback = null;
-            callback = new ObjectChanged(OnGenericDataObjectChanged);
-            bo.AddObject(Id, GenericDataObject, callback);
+            bo.AddObject(Id, GenericDataObject, new ObjectChanged(OnGenericDataObjectChanged));
             // The online object is fetched from the business object, not created here, and only
             // when online variables are supported.
             if (bo.SupportOnlineVariables)
@@ -655,7 +653,7 @@ namespace SELBERO.DTM.DataItems
                 switch (GenericDataObject.DataType)
                 {
                     case CWBaseDefinitions.DATATYPES.DT_FLOAT:
-                        value = ((string)value).ToUltraFloat();
+                        value = ((string)value).ToFloatCommaOrPoint();
                         if (IsDefaultScaleFactorSet)
                         {
                             value = DefaultScaleFactor * (float)value;
@@ -894,8 +892,7 @@ namespace SELBERO.DTM.DataItems
         public override void OnUIItemChanged()
         {
             base.OnUIItemChanged();
-            string hlpfilename = m_HelpfileName.ValueString;
-            System.Windows.Forms.Help.ShowHelp(null, hlpfilename);
+            System.Windows.Forms.Help.ShowHelp(null, m_HelpfileName.ValueString);
         }
     }
     public class DataItemDownload : DataItem<int>

@@ -40,8 +40,8 @@ namespace SELBERO.DTM.General.CsvSerialize
                 PropertyInfo match = null;
                 foreach (PropertyInfo p in typeof(T).GetProperties())
                 {
-                    var name = (CsvNameAttribute)Attribute.GetCustomAttribute(p, typeof(CsvNameAttribute));
-                    if (p.CanWrite && !Attribute.IsDefined(p, typeof(CsvIgnoreAttribute)) && string.Equals(name != null ? name.Name : p.Name, header.Trim(), StringComparison.OrdinalIgnoreCase))
+                    var nameattribute = (CsvNameAttribute)Attribute.GetCustomAttribute(p, typeof(CsvNameAttribute));
+                    if (p.CanWrite && !Attribute.IsDefined(p, typeof(CsvIgnoreAttribute)) && string.Equals(nameattribute != null ? nameattribute.Name : p.Name, header.Trim(), StringComparison.OrdinalIgnoreCase))
                     {
                         match = p;
                     }
@@ -75,7 +75,7 @@ namespace SELBERO.DTM.General.CsvSerialize
             if (type == typeof(byte)) return value.ToByte();
             if (type == typeof(int)) return value.ToInt();
             if (type == typeof(uint)) return value.ToUInt();
-            if (type == typeof(float)) return value.ToUltraFloat();
+            if (type == typeof(float)) return value.ToFloatCommaOrPoint();
             return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
     }

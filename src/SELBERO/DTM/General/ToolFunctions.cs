@@ -49,7 +49,7 @@ namespace SELBERO.DTM.General
             return result;
         }
         /// <summary>Like ToFloat, but a decimal comma is read as a decimal point.</summary>
-        public static float ToUltraFloat(this string value)
+        public static float ToFloatCommaOrPoint(this string value)
         {
             return ToFloat((value ?? "").Replace(',', '.'));
         }
