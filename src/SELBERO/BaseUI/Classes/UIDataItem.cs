@@ -91,10 +91,10 @@ namespace SELBERO.BaseUI.Classes
                 if (m_EnumItemList == null)
                 {
                     m_EnumItemList = new List<EnumItem>();
-                    string hendl = EnumItems;
-                    while (hendl != "")
+                    string rest = EnumItems;
+                    while (rest != "")
                     {
-                        string item = CToolFunctions.NextString(ref hendl, "|");
+                        string item = CToolFunctions.NextString(ref rest, "|");
                         int itemvalue = Convert.ToInt32(CToolFunctions.NextString(ref item, "="));
                         m_EnumItemList.Add(new EnumItem(itemvalue, item));
                     }
@@ -140,10 +140,10 @@ namespace SELBERO.BaseUI.Classes
                 if (m_ValidEnumItemList == null)
                 {
                     m_ValidEnumItemList = new List<EnumItem>();
-                    string hendl = ValidEnumItems;
-                    while (hendl != "")
+                    string rest = ValidEnumItems;
+                    while (rest != "")
                     {
-                        string item = CToolFunctions.NextString(ref hendl, "|");
+                        string item = CToolFunctions.NextString(ref rest, "|");
                         int itemvalue = Convert.ToInt32(CToolFunctions.NextString(ref item, "="));
                         m_ValidEnumItemList.Add(new EnumItem(itemvalue, item));
                     }
@@ -175,7 +175,7 @@ namespace SELBERO.BaseUI.Classes
                     break;
                 case SDKTYPELIBLib.enumSDKStdAttributeObserver.C_SDK_HANDLING:
                     // A raw value of 1 means read-only; any other value means read-write.
-                    enumHandling handling = ((int)value == 1) ? enumHandling.ReadOnly : enumHandling.ReadWrite;
+                    enumHandling handling = ((int)value == (int)CWBaseDefinitions.HANDLING.READWRITEPROTECTED) ? enumHandling.ReadOnly : enumHandling.ReadWrite;
                     // The check compares against the backing field, which is null at first. So the
                     // first update always raises a callback, even when it matches the ReadWrite
                     // default.
@@ -302,9 +302,9 @@ namespace SELBERO.BaseUI.Classes
                 // keep their empty defaults at this point.
                 if (dianavloblst.Count > 0 && m_UIData.DianavLoc != null)
                 {
-                    foreach (enumVarAttribute lang in dianavloblst)
+                    foreach (enumVarAttribute attribute in dianavloblst)
                     {
-                        TriggerLabelObserver(lang);
+                        TriggerLabelObserver(attribute);
                     }
                 }
                 if (observerlist.Count > 0)
@@ -345,9 +345,9 @@ namespace SELBERO.BaseUI.Classes
         {
             if (m_UIData != null)
             {
-                foreach (enumVarAttribute lang in m_LblList)
+                foreach (enumVarAttribute attribute in m_LblList)
                 {
-                    TriggerLabelObserver(lang);
+                    TriggerLabelObserver(attribute);
                 }
             }
         }
@@ -373,31 +373,31 @@ namespace SELBERO.BaseUI.Classes
                     break;
                 case enumVarAttribute.EnumItemList:
                     List<Language.DianavLocEnumItem> elst = m_UIData.DianavLoc.GetEnumItems(VariableName, m_UIData.LangId, Scope);
-                    string types = "";
+                    string enumitems = "";
                     foreach (Language.DianavLocEnumItem ei in elst)
                     {
-                        if (types.Length > 0)
+                        if (enumitems.Length > 0)
                         {
-                            types += "|";
+                            enumitems += "|";
                         }
-                        types += ei.Id.ToString() + "=" + ei.Text;
+                        enumitems += ei.Id.ToString() + "=" + ei.Text;
                     }
-                    EnumItems = types;
+                    EnumItems = enumitems;
                     eUpdateType = enumVarAttribute.EnumItemList;
                     break;
                 case enumVarAttribute.ValidEnumItemList:
                     List<Language.DianavLocEnumItem> elst1 = m_UIData.DianavLoc.GetEnumItems(VariableName, m_UIData.LangId, Scope);
-                    string types1 = "";
+                    string validenumitems = "";
                     // Until the allowed ids arrive, every localised item counts as valid.
                     if (m_ValidEnumIds == null)
                     {
                         foreach (Language.DianavLocEnumItem ei in elst1)
                         {
-                            if (types1.Length > 0)
+                            if (validenumitems.Length > 0)
                             {
-                                types1 += "|";
+                                validenumitems += "|";
                             }
-                            types1 += ei.Id.ToString() + "=" + ei.Text;
+                            validenumitems += ei.Id.ToString() + "=" + ei.Text;
                         }
                     }
                     else
@@ -411,17 +411,17 @@ namespace SELBERO.BaseUI.Classes
                             {
                                 if (ei.Id==allowedid)
                                 {
-                                    if (types1.Length > 0)
+                                    if (validenumitems.Length > 0)
                                     {
-                                        types1 += "|";
+                                        validenumitems += "|";
                                     }
-                                    types1 += ei.Id.ToString() + "=" + ei.Text;
+                                    validenumitems += ei.Id.ToString() + "=" + ei.Text;
                                     break;
                                 }
                             }
                         }
                     }
-                    ValidEnumItems = types1;
+                    ValidEnumItems = validenumitems;
                     eUpdateType = enumVarAttribute.ValidEnumItemList;
                     break;
             }            

@@ -128,7 +128,7 @@ namespace SELBERO.Chart.Classes
 		private float m_TickmarkOffset;
 		private bool m_ShowTickMarks = true;
 		private bool m_ShowTickLines;
-		private bool m_TicMarcRotateText;
+		private bool m_TickmarkRotateText;
 		private bool m_ScrollArea;
 		private bool m_Visible = true;
 		private string m_Legend = "";
@@ -195,7 +195,7 @@ namespace SELBERO.Chart.Classes
 		/// <summary>
 		/// Tickmark labels turned by 90 degrees, along the axis.
 		/// </summary>
-		public bool TicMarcRotateText { get { return m_TicMarcRotateText; } set { Set(ref m_TicMarcRotateText, value); } }
+		public bool TickmarkRotateText { get { return m_TickmarkRotateText; } set { Set(ref m_TickmarkRotateText, value); } }
 
 		public bool ScrollArea { get { return m_ScrollArea; } set { Set(ref m_ScrollArea, value); } }
 

@@ -212,7 +212,7 @@ namespace SELBERO.Chart.Controls
 					g.DrawLine(pen, lineX, y, lineX + dir * CTICK, y);
 					if (axis.ShowTickLines) g.DrawLine(gridPen, area.Left, y, area.Right, y);
 					SizeF size = g.MeasureString(tick.Value, Font);
-					if (axis.TicMarcRotateText)
+					if (axis.TickmarkRotateText)
 					{
 						float len = Math.Min(size.Width, area.Height);
 						float cy = Math.Max(area.Top + len / 2, Math.Min(area.Bottom - len / 2, y));

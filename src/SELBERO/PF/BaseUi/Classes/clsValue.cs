@@ -39,12 +39,12 @@ namespace SELBERO.PF.BaseUi.Classes
                 m_Initialized = true;
                 // Only the offline dataset subscribes to validity, so m_Validity follows the
                 // offline side alone.
-                displaymanager.AddUIDataItem(enumDataset.DATASET_OFFLINE, VariableName, "GLOBAL", UIDatatItem_Update, new enumVarAttribute[] { enumVarAttribute.VarAttribute_VALUE, enumVarAttribute.VarAttribute_VISIBILITY_VALIDITY });
-                displaymanager.AddUIDataItem(enumDataset.DATASET_ONLINE, VariableName, "GLOBAL", UIDatatItem_Update, new enumVarAttribute[] { enumVarAttribute.VarAttribute_VALUE });
+                displaymanager.AddUIDataItem(enumDataset.DATASET_OFFLINE, VariableName, "GLOBAL", UIDataItem_Update, new enumVarAttribute[] { enumVarAttribute.VarAttribute_VALUE, enumVarAttribute.VarAttribute_VISIBILITY_VALIDITY });
+                displaymanager.AddUIDataItem(enumDataset.DATASET_ONLINE, VariableName, "GLOBAL", UIDataItem_Update, new enumVarAttribute[] { enumVarAttribute.VarAttribute_VALUE });
             }
         }
 
-        private void UIDatatItem_Update(UIDataItem item, enumVarAttribute attribute)
+        private void UIDataItem_Update(UIDataItem item, enumVarAttribute attribute)
         {
             switch (attribute)
             {

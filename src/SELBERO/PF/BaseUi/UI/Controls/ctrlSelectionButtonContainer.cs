@@ -101,7 +101,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                 {
                     attributelist.Add(SELBERO.BaseUI.Classes.enumVarAttribute.EnumItemList);
                 }
-                DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.Variable, m_VariableName, UIDatatItem_Update, attributelist.ToArray());
+                DisplayManager.AddUIDataItem(SELBERO.BaseUI.enumDataset.Variable, m_VariableName, UIDataItem_Update, attributelist.ToArray());
             }                        
         }
 
@@ -149,13 +149,13 @@ namespace SELBERO.PF.BaseUi.UI.Controls
         /// Can be called off the UI thread. It re-posts itself with BeginInvoke and does nothing
         /// once the control is disposed.
         /// </summary>
-        private void UIDatatItem_Update(UIDataItem item, SELBERO.BaseUI.Classes.enumVarAttribute attribute)
+        private void UIDataItem_Update(UIDataItem item, SELBERO.BaseUI.Classes.enumVarAttribute attribute)
         {
             if (!this.IsDisposed)
             {
                 if (this.InvokeRequired)
                 {
-                    this.BeginInvoke(new SELBERO.BaseUI.General.Action<UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update), item, attribute);
+                    this.BeginInvoke(new SELBERO.BaseUI.General.Action<UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update), item, attribute);
                 }
                 else
                 {

@@ -210,15 +210,15 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                             // Variable-managed pages are bound to the container after being added
                             // to panelData. Pages that also implement the second interface get the
                             // current connection state and language id.
-                            IBaseVariableManager a = ctrl as IBaseVariableManager;
-                            if (a != null)
+                            IBaseVariableManager variablemanager = ctrl as IBaseVariableManager;
+                            if (variablemanager != null)
                             {
-                                IBaseVariableManager2 a2 = ctrl as IBaseVariableManager2;
-                                a.InitializeControl(m_Container);
-                                if (a2 != null)
+                                IBaseVariableManager2 variablemanager2 = ctrl as IBaseVariableManager2;
+                                variablemanager.InitializeControl(m_Container);
+                                if (variablemanager2 != null)
                                 {
-                                    a2.OnConnectionStatusChange(m_Container.Connected);
-                                    a2.OnLanguageIdChange(((FDTCWSDKGuiContainer)m_Container).CurrentLanguageId);
+                                    variablemanager2.OnConnectionStatusChange(m_Container.Connected);
+                                    variablemanager2.OnLanguageIdChange(m_Container.CurrentLanguageId);
                                 }
                             }
                             helpcontextid = ctrl.HelpContextId;

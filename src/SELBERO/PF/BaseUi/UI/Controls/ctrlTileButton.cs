@@ -23,7 +23,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
         #endregion
 
         private clsDisplayItem m_DisplayItem = null;
-        private Color m_ForeColor = Color.Black;
+        private Color m_ParentForeColor = Color.Black;
 
         private EventHandler m_DlgtTileButtonItemUpdated;
 
@@ -147,7 +147,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
 
         /// <summary>
         /// The caption uses ForeColor, which follows the hover highlight. The description rows use
-        /// m_ForeColor, taken from the parent.
+        /// m_ParentForeColor, taken from the parent.
         /// </summary>
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -183,7 +183,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
                     {
                         labelFont = new Font(this.Font.FontFamily, 11, FontStyle.Regular);
                         valueFont = new Font(this.Font.FontFamily, 8, FontStyle.Regular);
-                        forebrush = new SolidBrush(m_ForeColor);
+                        forebrush = new SolidBrush(m_ParentForeColor);
                         
                         SizeF sizef = g.MeasureString("X", labelFont);
                         float labelheight = sizef.Height + 0;
@@ -260,7 +260,7 @@ namespace SELBERO.PF.BaseUi.UI.Controls
             base.OnParentChanged(e);
             if (this.Parent != null)
             {
-                m_ForeColor = this.Parent.ForeColor;
+                m_ParentForeColor = this.Parent.ForeColor;
             }
         }
 

@@ -487,7 +487,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			m_YAxisDistance.ShowTickMarks = true;
 			m_YAxisDistance.Legend = CCURVE_DISTANCE;
 			m_YAxisDistance.LegendPosition = enumChartLegendPosition.Horizontal;
-			m_YAxisDistance.TicMarcRotateText = true;
+			m_YAxisDistance.TickmarkRotateText = true;
 			m_YAxisDistance.MinValue = 0;
 			m_YAxisDistance.MaxValue = 50000;
 			m_YAxisDistance.ScrollMinValue = 0;
@@ -527,7 +527,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			m_YAxisVelocity.ShowTickMarks = true;
 			m_YAxisVelocity.Legend = CCURVE_VELOCITY;
 			m_YAxisVelocity.LegendPosition = enumChartLegendPosition.Horizontal;
-			m_YAxisVelocity.TicMarcRotateText = true;
+			m_YAxisVelocity.TickmarkRotateText = true;
 			m_YAxisVelocity.MinValue = 0;
 			m_YAxisVelocity.MaxValue = 8000;
 			m_YAxisVelocity.ScrollMinValue = 0;
@@ -566,7 +566,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			};
 			m_YAxisSignalQuality.Legend = "Signal quality";
 			m_YAxisSignalQuality.LegendPosition = enumChartLegendPosition.Horizontal;
-			m_YAxisSignalQuality.TicMarcRotateText = true;
+			m_YAxisSignalQuality.TickmarkRotateText = true;
 			// The range is padded by half a step on each side, so the levels 0..3 do not sit on
 			// the chart border.
 			m_YAxisSignalQuality.MinValue = -0.5f;
