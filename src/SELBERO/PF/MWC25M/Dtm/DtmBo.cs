@@ -141,22 +141,22 @@ namespace SELBERO.PF.MWC25M.Dtm
 
 			// The display-name function prints its content under ControlParameter, which is also
 			// the root of the print menu built below.
-			UIStandardFunction uiFunction = new UIStandardFunction( 100, "PFMWC25MJ1939Dtm.ConfigurationControl", enumUIStandardType.DisplayName );
+			UIStandardFunction uiFunction = new UIStandardFunction( DtmConsts.CFUNCID_CONFIGURATION, "PFMWC25MJ1939Dtm.ConfigurationControl", enumUIStandardType.DisplayName );
 			uiFunction.PrintVariable = VAR.ControlParameter;
 			this.AddFunction( uiFunction );
 
             // This hidden function is run before going online to validate the connection. It is
             // bound to no visible variable.
-            UIUserFunction userOnlineFunction = new UIUserFunction(500, "PFMWC25MJ1939Dtm.ConnectDataValidation", VAR.Invalid);
+            UIUserFunction userOnlineFunction = new UIUserFunction(DtmConsts.CFUNCID_CONNECTDATAVALIDATION, "PFMWC25MJ1939Dtm.ConnectDataValidation", VAR.Invalid);
             userOnlineFunction.IsVisible = false;
             userOnlineFunction.FunctionType = enumFunctionType.BeforeOnline;
             this.AddFunction(userOnlineFunction);
             
-			UIUserFunction uiLogSettings = new UIUserFunction( 400, "PFMWC25MJ1939Dtm.LogSettingsControl", VAR.DisplayLogSettings );
+			UIUserFunction uiLogSettings = new UIUserFunction( DtmConsts.CFUNCID_LOGSETTINGS, "PFMWC25MJ1939Dtm.LogSettingsControl", VAR.DisplayLogSettings );
 			uiLogSettings.IsVisible = false;
 			this.AddFunction( uiLogSettings );
             
-			this.AddFunction( new ActionShowHelp( 190, this, VAR.LabelHelp, VAR.VarHelpFile ) );
+			this.AddFunction( new ActionShowHelp( DtmConsts.CFUNCID_HELP, this, VAR.LabelHelp, VAR.VarHelpFile ) );
 
 			// The cast yields null when devdesc is not an MWD25MDeviceDescriptor, and every later
 			// descriptor member access in this method would then throw. So callers must pass the
@@ -184,7 +184,7 @@ namespace SELBERO.PF.MWC25M.Dtm
 			// The node identity number is read at this point, right after its item is created, so
 			// the serialized address always starts with the default 0. Later edits to
 			// VarNodeIdentityNumber do not rebuild this string.
-			string val = new CanJ1939AddressInfo(
+			string nodeAddressCsv = new CanJ1939AddressInfo(
 					descriptor.ArbitraryAddressCapable,
 					descriptor.IndustryGroup,
 					descriptor.VehicleSystemInstance,
@@ -197,7 +197,7 @@ namespace SELBERO.PF.MWC25M.Dtm
 				).SerializeToCSVLine( );
 			// The address item gets the CSV line built above as its initial value, so the
 			// descriptor's J1939 name fields have to be valid before this item exists.
-			this.AddDataItem( new DataItemJ1939AddressInfo( VAR.VarNodeAddress, this, val ) );
+			this.AddDataItem( new DataItemJ1939AddressInfo( VAR.VarNodeAddress, this, nodeAddressCsv ) );
 			this.AddDataItem( new DataItem<int>( VAR.VarRangeMax, descriptor.RangeMax, false ) );
 			this.AddDataItem( new DataItem<int>( VAR.VarAutoAmplitudeOffset, descriptor.AutoAmplitudeOffset, false ) );
 			this.AddDataItem( new DataItem<int>( VAR.VarAutoDistanceOffset, descriptor.AutoDistanceOffset, false ) );
@@ -205,7 +205,7 @@ namespace SELBERO.PF.MWC25M.Dtm
 			this.AddDataItem( new DataItemHelp( VAR.ButtonHelp, this, VAR.VarHelpFile ) );
 			this.AddDataItem( new DataItemExportData( VAR.ButtonSaveData, this, false ) );
 			this.AddDataItem( new DataItemImportData( VAR.ButtonLoadData, this ) );
-			this.AddDataItem( new DataItemPrint( VAR.ButtonPrint, this, 100 ) );
+			this.AddDataItem( new DataItemPrint( VAR.ButtonPrint, this, DtmConsts.CFUNCID_CONFIGURATION ) );
 			this.AddDataItem( new DataItem<string>( VAR.VarDeviceGroup, devdesc.DeviceName, false ) );
 			// This literal must match DtmVersion, which returns the same string. Change both
 			// together, or the printed About page and the reported DTM version will differ.
@@ -313,45 +313,37 @@ namespace SELBERO.PF.MWC25M.Dtm
 			this.AddDataItem( new DataItemOnlineValidation( VAR.VarConnectUpdownload, this ) );
 
 
-			CanCmdString cmds1 = new CanCmdString( this, 0x5008, 0, VAR.VarDeviceName );
-			this.AddCmd( cmds1 );
+			this.AddCmd( new CanCmdString( this, 0x5008, 0, VAR.VarDeviceName ) );
 
-			CanCmdString cmds2 = new CanCmdString( this, 0x5009, 0, VAR.VarHardwareRevision );
-			this.AddCmd( cmds2 );
+			this.AddCmd( new CanCmdString( this, 0x5009, 0, VAR.VarHardwareRevision ) );
 
-			CanCmdString cmds3 = new CanCmdString( this, 0x500A, 0, VAR.VarFirmwareRevision );
-			this.AddCmd( cmds3 );
+			this.AddCmd( new CanCmdString( this, 0x500A, 0, VAR.VarFirmwareRevision ) );
 
 			// The four identity commands share index 0x5018 and differ only by subindex 1 to 4.
 			// Each one fills a decimal variable and its hex counterpart, so both items must exist
 			// before the commands are added.
-			CanCmdStringHEX cmds4 = new CanCmdStringHEX( this, 0x5018, 1, VAR.VarJ1939VendorId, VAR.VarJ1939VendorIdHex );
-			this.AddCmd( cmds4 );
+			this.AddCmd( new CanCmdStringHEX( this, 0x5018, 1, VAR.VarJ1939VendorId, VAR.VarJ1939VendorIdHex ) );
 
-			CanCmdStringHEX cmds5 = new CanCmdStringHEX( this, 0x5018, 2, VAR.VarJ1939ProductCode, VAR.VarJ1939ProductCodeHex );
-			this.AddCmd( cmds5 );
+			this.AddCmd( new CanCmdStringHEX( this, 0x5018, 2, VAR.VarJ1939ProductCode, VAR.VarJ1939ProductCodeHex ) );
 
-			CanCmdStringHEX cmds6 = new CanCmdStringHEX( this, 0x5018, 3, VAR.VarJ1939RevisionNumber, VAR.VarJ1939RevisionNumberHex );
-			this.AddCmd( cmds6 );
+			this.AddCmd( new CanCmdStringHEX( this, 0x5018, 3, VAR.VarJ1939RevisionNumber, VAR.VarJ1939RevisionNumberHex ) );
 
-			CanCmdStringHEX cmds7 = new CanCmdStringHEX( this, 0x5018, 4, VAR.VarJ1939SerialNumber, VAR.VarJ1939SerialNumberHex );
-			this.AddCmd( cmds7 );
+			this.AddCmd( new CanCmdStringHEX( this, 0x5018, 4, VAR.VarJ1939SerialNumber, VAR.VarJ1939SerialNumberHex ) );
 
-			CanCmdTransmitPGN cmds8 = new CanCmdTransmitPGN( this, 0x5800, 1, VAR.VarTransmitPGN);
-            this.AddCmd(cmds8, true, true, true); 
+			this.AddCmd(new CanCmdTransmitPGN( this, 0x5800, 1, VAR.VarTransmitPGN), true, true, true);
 
 			// Live readings are added with all three flags false and are polled only through their
 			// own cyclic reader with period 500. Configuration commands below pass true for all
 			// three flags instead.
-			CanBaseCmd cmdsSignalQuality = new CanCmdByte( this, 0x2000, 3, VAR.VarSignalQuality );
-			this.AddCmd( cmdsSignalQuality, false, false, false );
-			this.AddCyclicDataReader( new CyclicCmdReader( this.DTMModule, cmdsSignalQuality, 500 ) );
+			CanBaseCmd liveCmd = new CanCmdByte( this, 0x2000, 3, VAR.VarSignalQuality );
+			this.AddCmd( liveCmd, false, false, false );
+			this.AddCyclicDataReader( new CyclicCmdReader( this.DTMModule, liveCmd, 500 ) );
 
 			// The variable is reused here. From this line on it holds the velocity command at
 			// subindex 2, not the signal quality command.
-			cmdsSignalQuality = new CanCmdShort( this, 0x2000, 2, VAR.VarVelocity );
-			this.AddCmd( cmdsSignalQuality, false, false, false );
-			this.AddCyclicDataReader( new CyclicCmdReader( this.DTMModule, cmdsSignalQuality, 500 ) );
+			liveCmd = new CanCmdShort( this, 0x2000, 2, VAR.VarVelocity );
+			this.AddCmd( liveCmd, false, false, false );
+			this.AddCyclicDataReader( new CyclicCmdReader( this.DTMModule, liveCmd, 500 ) );
 
 			// The distance command takes an extra argument of 1 that the other live-reading
 			// commands do not have.
@@ -359,69 +351,51 @@ namespace SELBERO.PF.MWC25M.Dtm
 			this.AddCmd( cmdsDistance, false, false, false );
 			this.AddCyclicDataReader( new CyclicCmdReader( this.DTMModule, cmdsDistance, 500 ) );
 
-			CanCmdOperatingHours cmds9 = new CanCmdOperatingHours( this, 0x2001, 0, VAR.VarOperationHours );
-			this.AddCmd( cmds9 );
+			this.AddCmd( new CanCmdOperatingHours( this, 0x2001, 0, VAR.VarOperationHours ) );
             
 
 
-			CanCmdString cmds12 = new CanCmdString( this, 0x2010, 1, VAR.VarDeviceManufacturer );
-			this.AddCmd( cmds12 );
+			this.AddCmd( new CanCmdString( this, 0x2010, 1, VAR.VarDeviceManufacturer ) );
 
-			CanCmdString cmds15 = new CanCmdString( this, 0x2010, 3, VAR.VarDevicePartNumber );
-			this.AddCmd( cmds15 );
+			this.AddCmd( new CanCmdString( this, 0x2010, 3, VAR.VarDevicePartNumber ) );
 
-			CanCmdString cmds16 = new CanCmdString( this, 0x2010, 4, VAR.VarDeviceFamily );
-			this.AddCmd( cmds16 );
+			this.AddCmd( new CanCmdString( this, 0x2010, 4, VAR.VarDeviceFamily ) );
 
-			CanCmdString cmds17 = new CanCmdString( this, 0x2010, 5, VAR.VarDeviceSerial );
-			this.AddCmd( cmds17 );
+			this.AddCmd( new CanCmdString( this, 0x2010, 5, VAR.VarDeviceSerial ) );
 
 
-			CanCmdString cmds18 = new CanCmdString( this, 0x2010, 6, VAR.VarApplicationTag );
-			this.AddCmd( cmds18, true, true, true );
+			this.AddCmd( new CanCmdString( this, 0x2010, 6, VAR.VarApplicationTag ), true, true, true );
 
-			CanCmdString cmds19 = new CanCmdString( this, 0x2010, 7, VAR.VarFunctionTag );
-			this.AddCmd( cmds19, true, true, true );
+			this.AddCmd( new CanCmdString( this, 0x2010, 7, VAR.VarFunctionTag ), true, true, true );
 
-			CanCmdString cmds20 = new CanCmdString( this, 0x2010, 8, VAR.VarLocationTag );
-			this.AddCmd( cmds20, true, true, true );
+			this.AddCmd( new CanCmdString( this, 0x2010, 8, VAR.VarLocationTag ), true, true, true );
 
-			CanCmdByte cmds21 = new CanCmdByte( this, 0x4000, 1, VAR.VarMeasurementMode );
-			this.AddCmd( cmds21, true, true, true );
+			this.AddCmd( new CanCmdByte( this, 0x4000, 1, VAR.VarMeasurementMode ), true, true, true );
 
 			// The rate and suppression values are written as unsigned shorts, so valid values lie
 			// between 0 and 65535. The mode and filter settings use a single byte each.
-			CanCmdUShort cmds22 = new CanCmdUShort( this, 0x4000, 2, VAR.VarMeasurementRate );
-			this.AddCmd( cmds22, true, true, true );
+			this.AddCmd( new CanCmdUShort( this, 0x4000, 2, VAR.VarMeasurementRate ), true, true, true );
 
-			CanCmdByte cmds23 = new CanCmdByte( this, 0x4000, 3, VAR.VarFilterMode );
-			this.AddCmd( cmds23, true, true, true );
+			this.AddCmd( new CanCmdByte( this, 0x4000, 3, VAR.VarFilterMode ), true, true, true );
 
-			CanCmdByte cmds24 = new CanCmdByte( this, 0x4000, 4, VAR.VarFilterStrength );
-			this.AddCmd( cmds24, true, true, true );
+			this.AddCmd( new CanCmdByte( this, 0x4000, 4, VAR.VarFilterStrength ), true, true, true );
 
-			CanCmdUShort cmds25 = new CanCmdUShort( this, 0x4000, 6, VAR.VarForegroundSuppression);
-			this.AddCmd( cmds25, true, true, true );
+			this.AddCmd( new CanCmdUShort( this, 0x4000, 6, VAR.VarForegroundSuppression), true, true, true );
 
-			CanCmdUShort cmds26 = new CanCmdUShort( this, 0x4000, 7, VAR.VarBackgroundSuppression );
-			this.AddCmd( cmds26, true, true, true );
+			this.AddCmd( new CanCmdUShort( this, 0x4000, 7, VAR.VarBackgroundSuppression ), true, true, true );
 
-			CanCmdUShort cmds27 = new CanCmdUShort( this, 0x4000, 8, VAR.VarMinVelocitySuppression );
-			this.AddCmd( cmds27, true, true, true );
+			this.AddCmd( new CanCmdUShort( this, 0x4000, 8, VAR.VarMinVelocitySuppression ), true, true, true );
 
-			CanCmdUShort cmds28 = new CanCmdUShort( this, 0x4000, 9, VAR.VarMaxVelocitySuppression );
-			this.AddCmd( cmds28, true, true, true );
+			this.AddCmd( new CanCmdUShort( this, 0x4000, 9, VAR.VarMaxVelocitySuppression ), true, true, true );
 			
-			CanCmdByte cmds29 = new CanCmdByte( this, 0x4001, 1, VAR.VarLEDConfiguration);
-			this.AddCmd( cmds29, true, true, true );
+			this.AddCmd( new CanCmdByte( this, 0x4001, 1, VAR.VarLEDConfiguration), true, true, true );
 
-            // The echo array command is bound to no single variable. Its two numeric arguments are
-            // passed as they stand.
-            CanCmdEchoArray cmds30 = new CanCmdEchoArray(this, 0x4100, 31, 46);
-			this.AddCmd( cmds30, false, false, false );
+            // The echo array command fills VarEchoArray.
+            CanCmdEchoArray echoArrayCmd = new CanCmdEchoArray(this, 0x4100, 31, (int)VAR.VarEchoArray);
+			this.AddCmd( echoArrayCmd, false, false, false );
 
             // Add Cyclic Echo Sample Reader
-            m_CyclicEchoArrayReader = new CyclicCmdReader(this.DTMModule, cmds30, 15);
+            m_CyclicEchoArrayReader = new CyclicCmdReader(this.DTMModule, echoArrayCmd, 15);
             m_CyclicEchoArrayReader.Enabled = false;
             // The handler is attached before the reader is registered, so any later Enabled change
             // also updates the buttons. It looks up ButtonEchoSampleStart and
@@ -488,40 +462,39 @@ namespace SELBERO.PF.MWC25M.Dtm
 			menu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarDtmBuildDate.ToString( ), "", false, null, "" ) );
 
 			// This menu node is added with no children.
-			PrintMenu printMenu = new PrintMenu( this.Tracer, VAR.LabelConfiguration.ToString( ) );
-			printRoot.AddSubNode( printMenu );
+			printRoot.AddSubNode( new PrintMenu( this.Tracer, VAR.LabelConfiguration.ToString( ) ) );
 
 
 			// Sensor Configuration
-			PrintMenu printMenu0 = new PrintMenu( this.Tracer, VAR.LabelSensorConfiguration.ToString( ) );
-			printRoot.AddSubNode( printMenu0 );
+			PrintMenu sensorConfigurationMenu = new PrintMenu( this.Tracer, VAR.LabelSensorConfiguration.ToString( ) );
+			printRoot.AddSubNode( sensorConfigurationMenu );
 
 			// Configure transmit PGN
-			PrintMenu printMenu2 = new PrintMenu( this.Tracer, VAR.DisplaySensorConfigurationJ1938PGN.ToString( ) );
-			printMenu0.AddSubNode( printMenu2 );
+			PrintMenu transmitPgnMenu = new PrintMenu( this.Tracer, VAR.DisplaySensorConfigurationJ1938PGN.ToString( ) );
+			sensorConfigurationMenu.AddSubNode( transmitPgnMenu );
 			// The transmit PGN passes true as the fourth argument, as the evaluation settings do.
 			// The LED configuration below passes false.
-			printMenu2.AddSubNode( new PrintVariable( this.Tracer, VAR.VarTransmitPGN.ToString( ), "", true, null, "" ) );
+			transmitPgnMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarTransmitPGN.ToString( ), "", true, null, "" ) );
 
 
 
 
 			// Configure evaluation
-			PrintMenu printMenu3 = new PrintMenu( this.Tracer, VAR.DisplaySensorConfigurationEvaluation.ToString( ) );
-			printMenu0.AddSubNode( printMenu3 );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMeasurementMode.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarFilterMode.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarFilterStrength.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarForegroundSuppression.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarBackgroundSuppression.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMinVelocitySuppression.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMaxVelocitySuppression.ToString( ), "", true, null, "" ) );
-			printMenu3.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMeasurementRate.ToString( ), "", true, null, "" ) );
+			PrintMenu evaluationMenu = new PrintMenu( this.Tracer, VAR.DisplaySensorConfigurationEvaluation.ToString( ) );
+			sensorConfigurationMenu.AddSubNode( evaluationMenu );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMeasurementMode.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarFilterMode.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarFilterStrength.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarForegroundSuppression.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarBackgroundSuppression.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMinVelocitySuppression.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMaxVelocitySuppression.ToString( ), "", true, null, "" ) );
+			evaluationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarMeasurementRate.ToString( ), "", true, null, "" ) );
 
 			// Configure configuration
-			PrintMenu printMenu4 = new PrintMenu( this.Tracer, VAR.DisplaySensorConfigurationConfiguration.ToString( ) );
-			printMenu0.AddSubNode( printMenu4 );
-			printMenu4.AddSubNode( new PrintVariable( this.Tracer, VAR.VarLEDConfiguration.ToString( ), "", false, null, "" ) );
+			PrintMenu configurationMenu = new PrintMenu( this.Tracer, VAR.DisplaySensorConfigurationConfiguration.ToString( ) );
+			sensorConfigurationMenu.AddSubNode( configurationMenu );
+			configurationMenu.AddSubNode( new PrintVariable( this.Tracer, VAR.VarLEDConfiguration.ToString( ), "", false, null, "" ) );
 
 			Tracer.TraceOut( );
 		}

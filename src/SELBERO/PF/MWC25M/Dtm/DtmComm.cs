@@ -32,7 +32,6 @@ namespace SELBERO.PF.MWC25M.Dtm
 
         protected override void GetCommunicationHelpers(string protocolid, out CWBaseXMLConverter xmlconverter, out ConnectValidator connectvalidator)
         {
-            _ = (CanDeviceDescriptor)base.BOModule.DeviceDescriptor;
             // A J1939 converter is created for every protocol id; the protocolid argument is not
             // consulted.
             xmlconverter = new CanJ1939XMLConverter(base.DTMModule.SystemTag);

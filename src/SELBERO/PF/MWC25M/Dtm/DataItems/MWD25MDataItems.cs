@@ -39,8 +39,7 @@ namespace SELBERO.PF.MWC25M.Dtm.DataItems
                 // SDO download of one byte, value 1, to index 0x5011 subindex 1, with this item as
                 // the callback for the response.
                 byte[] data = new byte[] { 1 };
-                CWBaseComm commModule = (DtmComm) m_Bo.DTMModule.CommModule;
-                commModule.TransactionRequest(CanSDODownloadTransactionInfo.MakeTransaction(m_Bo.DTMModule.CommModule.CommunicationReference, 0x5011, 0x01, data), this);
+                m_Bo.DTMModule.CommModule.TransactionRequest(CanSDODownloadTransactionInfo.MakeTransaction(m_Bo.DTMModule.CommModule.CommunicationReference, 0x5011, 0x01, data), this);
               }              
            }
             else

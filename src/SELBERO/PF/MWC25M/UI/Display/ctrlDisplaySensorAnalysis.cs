@@ -195,21 +195,21 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			m_Samples.Add(sample);
 			foreach (EchoInfo echo in sample.EchoList)
 			{
-				EchoInfoCalc calc = null;
+				EchoInfoCalc nearest = null;
 				foreach (EchoInfoCalc e in m_EchoList)
 				{
-					if (Math.Abs(e.Distance - echo.Distance) <= CECHO_TOLERANCE && (calc == null || Math.Abs(e.Distance - echo.Distance) < Math.Abs(calc.Distance - echo.Distance)))
+					if (Math.Abs(e.Distance - echo.Distance) <= CECHO_TOLERANCE && (nearest == null || Math.Abs(e.Distance - echo.Distance) < Math.Abs(nearest.Distance - echo.Distance)))
 					{
-						calc = e;
+						nearest = e;
 					}
 				}
-				if (calc == null)
+				if (nearest == null)
 				{
 					m_EchoList.Add(new EchoInfoCalc(echo));
 				}
 				else
 				{
-					calc.AddEchoInfo(echo);
+					nearest.AddEchoInfo(echo);
 				}
 			}
 			m_EchoList.Sort(CompareDistance);
@@ -227,7 +227,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			m_SelectedEcho = null;
 		}
 
-		private static string Text(object value)
+		private static string ValueText(object value)
 		{
 			return Convert.ToString(value, CultureInfo.InvariantCulture);
 		}
@@ -235,15 +235,15 @@ namespace SELBERO.PF.MWC25M.UI.Display
 		/// <summary>Sample count, the selected echo (amplitude with min .. max) and the diagram.</summary>
 		private void UpdateDisplay()
 		{
-			lblSampleCountValue.Text = Text(m_Samples.Count);
+			lblSampleCountValue.Text = ValueText(m_Samples.Count);
 			EchoInfoCalc echo = m_SelectedEcho;
 			string[] values = { "-/-", "-/-", "-/-", "-/-" };
 			if (m_EchoList.Contains(echo))
 			{
-				values = new[] { Text(m_EchoList.IndexOf(echo) + 1), Text(echo.Distance), Text(echo.Amplitude), Text(echo.Velocity) };
+				values = new[] { ValueText(m_EchoList.IndexOf(echo) + 1), ValueText(echo.Distance), ValueText(echo.Amplitude), ValueText(echo.Velocity) };
 				if (echo.EchoInfoCount > 1)
 				{
-					values[2] += " (" + Text(echo.MinAmplitude) + " .. " + Text(echo.MaxAmplitude) + ")";
+					values[2] += " (" + ValueText(echo.MinAmplitude) + " .. " + ValueText(echo.MaxAmplitude) + ")";
 				}
 			}
 			VAR[] variables = { VAR.VarSelectedEchoIndex, VAR.VarSelectedEchoDistance, VAR.VarSelectedEchoAmpltude, VAR.VarSelectedEchoFrequency };
@@ -315,7 +315,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 				BeginInvoke(new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), item, attribute);
 				return;
 			}
-			string value = Text(item.Value);
+			string value = ValueText(item.Value);
 			if (attribute == enumVarAttribute.Label)
 			{
 				m_Labels[item.VariableName] = item.Label;
@@ -371,12 +371,12 @@ namespace SELBERO.PF.MWC25M.UI.Display
 		{
 			EchoInfoCalc echo = null;
 			float nearest = 0;
-			foreach (EchoInfoCalc i in m_EchoList)
+			foreach (EchoInfoCalc candidate in m_EchoList)
 			{
-				float d = Math.Abs(XPos(i.Distance) - e.X);
+				float d = Math.Abs(XPos(candidate.Distance) - e.X);
 				if (echo == null || d < nearest)
 				{
-					echo = i;
+					echo = candidate;
 					nearest = d;
 				}
 			}
@@ -403,8 +403,8 @@ namespace SELBERO.PF.MWC25M.UI.Display
 				int y = area.Bottom - n * area.Height / 5;
 				g.DrawLine(Pens.Gainsboro, x, area.Top, x, area.Bottom);
 				g.DrawLine(Pens.Gainsboro, area.Left, y, area.Right, y);
-				g.DrawString(Text(range[0] + n * (range[1] - range[0]) / 5), Font, Brushes.Black, x, area.Bottom + 10, m_Center);
-				g.DrawString(Text(n * CAMPLITUDE_MAX / 5), Font, Brushes.Black, 20, y - 7);
+				g.DrawString(ValueText(range[0] + n * (range[1] - range[0]) / 5), Font, Brushes.Black, x, area.Bottom + 10, m_Center);
+				g.DrawString(ValueText(n * CAMPLITUDE_MAX / 5), Font, Brushes.Black, 20, y - 7);
 			}
 			g.DrawRectangle(Pens.Gray, area);
 			g.DrawString(GetLabel(VAR.LabelEchoDistance), Font, Brushes.Black, area.Left + area.Width / 2, area.Bottom + 30, m_Center);

@@ -880,44 +880,44 @@ namespace SELBERO.PF.MWC25M.UI.Display
 			// Register update events for variables of this display
 			//
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendDISTANCE.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendDISTANCE.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value, SELBERO.BaseUI.Classes.enumVarAttribute.Label);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendVelocity.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendVelocity.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value, SELBERO.BaseUI.Classes.enumVarAttribute.Label);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendSignalQuality.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendSignalQuality.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value, SELBERO.BaseUI.Classes.enumVarAttribute.Label, SELBERO.BaseUI.Classes.enumVarAttribute.EnumItemList);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendCycleTime.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendCycleTime.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.SPSValue,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendData.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendData.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendDataLoad.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendDataLoad.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendMax.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarTrendMax.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value);
 
 			base.DisplayManager.AddUIDataItem(enumDataset.DtmLocal,
-				SELBERO.PF.MWC25M.Dtm.VAR.VarRangeMax.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDatatItem_Update),
+				SELBERO.PF.MWC25M.Dtm.VAR.VarRangeMax.ToString(), new SELBERO.BaseUI.General.Action<SELBERO.BaseUI.Classes.UIDataItem, SELBERO.BaseUI.Classes.enumVarAttribute>(UIDataItem_Update),
 				SELBERO.BaseUI.Classes.enumVarAttribute.Value);
 		}
 
 		/// <summary>
-		/// UIDatatItem_Update
+		/// UIDataItem_Update
 		/// </summary>
 		/// <param name="item"></param>
 		/// <param name="attribute"></param>
-		private void UIDatatItem_Update(UIDataItem item, enumVarAttribute attribute)
+		private void UIDataItem_Update(UIDataItem item, enumVarAttribute attribute)
 		{
 			if (!this.IsDisposed)
 			{
@@ -925,7 +925,7 @@ namespace SELBERO.PF.MWC25M.UI.Display
 				// thread and returns without waiting for it to run.
 				if (this.InvokeRequired)
 				{
-					BeginInvoke(new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDatatItem_Update), item, attribute);
+					BeginInvoke(new SELBERO.BaseUI.General.Action<UIDataItem, enumVarAttribute>(UIDataItem_Update), item, attribute);
 					return;
 				}
 
@@ -1118,9 +1118,9 @@ namespace SELBERO.PF.MWC25M.UI.Display
 					// Setting MaxValue can change ScrollMaxValue, so the current scroll maximum is
 					// saved first and then put back. This keeps the visible zoom when the sensor's
 					// range changes.
-					float o_value = m_YAxisDistance.ScrollMaxValue;
+					float scrollmaxvalue = m_YAxisDistance.ScrollMaxValue;
 					m_YAxisDistance.MaxValue = value;
-					m_YAxisDistance.ScrollMaxValue = o_value;
+					m_YAxisDistance.ScrollMaxValue = scrollmaxvalue;
 				}
 				else if (item.VariableName == SELBERO.PF.MWC25M.Dtm.VAR.VarTrendMax.ToString())
 				{
