@@ -36,7 +36,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_ConnectSubscribesEmcyAndEmcyArrives()
+        public void ConnectSubscribesEmcyAndEmcyArrives()
         {
             var ch = CanChannel.Create(new MWC25MSensor());
             var dtm = Connect(new TestContainer(), ch);
@@ -49,7 +49,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_WrongIdentityNumberIsRefused()
+        public void WrongIdentityNumberIsRefused()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
@@ -62,7 +62,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J4_ReleaseUnsubscribesAndResetsOnlineValues()
+        public void ReleaseUnsubscribesAndResetsOnlineValues()
         {
             var ch = CanChannel.Create(new MWC25MSensor());
             var dtm = Connect(new TestContainer(), ch);
@@ -75,7 +75,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J14_ScanReportsTheSensor()
+        public void ScanReportsTheSensor()
         {
             var ch = CanChannel.Create(new MWC25MSensor());
             var results = new List<string>();
@@ -95,7 +95,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J5_ConnectUploadFillsOnlineValues()
+        public void ConnectUploadFillsOnlineValues()
         {
             var dtm = Connect(new TestContainer(), CanChannel.Create(new MWC25MSensor()));
             Wait(() => Online(dtm, VAR.VarJ1939SerialNumberHex) != "-/-", "upload");
@@ -107,7 +107,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_DownloadWritesAChangedParameter()
+        public void DownloadWritesAChangedParameter()
         {
             var sensor = new MWC25MSensor();
             var dtm = Connect(new TestContainer(), CanChannel.Create(sensor),
@@ -123,7 +123,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_OutOfRangeWritesAreReported()
+        public void OutOfRangeWritesAreReported()
         {
             var c = new TestContainer();
             var sensor = new MWC25MSensor();
@@ -150,7 +150,7 @@ namespace Tests
         [Theory]
         [InlineData(677u, true)]
         [InlineData(678u, false)]
-        public void J15_ConnectValidatorChecksTheIdentity(uint vendor, bool match)
+        public void ConnectValidatorChecksTheIdentity(uint vendor, bool match)
         {
             var c = new TestContainer();
             var dtm = new DtmMain();
@@ -171,7 +171,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J15_CobIdOffsetRule()
+        public void CobIdOffsetRule()
         {
             var bo = TestContainer.StartDtm(new TestContainer()).BOModule;
             var cmd = new CanCmdCobId(bo, 0x1800, 1, VAR.VarTransmitPGN, 0x180);

@@ -15,7 +15,7 @@ namespace Tests
         private const string J1939 = "DFD23F87-1FFD-445E-90E0-E0BDB6E480D2";
 
         [Fact]
-        public void J1_StartBuildsDatasetAndListsFunctions()
+        public void StartBuildsDatasetAndListsFunctions()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var doc = new XmlDocument();
@@ -30,7 +30,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J1_MissingDeviceListIsReported()
+        public void MissingDeviceListIsReported()
         {
             var container = new TestContainer();
             var dtm = new DtmMain();
@@ -42,7 +42,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J2_ProjectDataComesBackInANewInstance()
+        public void ProjectDataComesBackInANewInstance()
         {
             var bo = TestContainer.StartDtm(new TestContainer()).BOModule;
             bo.GetDataItem<string>(VAR.VarFunctionTag).Value = "Tank 1";
@@ -65,7 +65,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J3_IdentificationAndParameters()
+        public void IdentificationAndParameters()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             string request = "<FDT xmlns=\"x-schema:FDTDeviceTypeIdentSchema.xml\" xmlns:fdt=\"x-schema:FDTDataTypesSchema.xml\"><fdt:DtmDeviceType><fdt:VersionInformation name=\"MWC25M-L2M-B16-V15\"/></fdt:DtmDeviceType></FDT>";

@@ -16,7 +16,7 @@ using static Tests.TestContainer;
 
 namespace Tests
 {
-    // J9: the Analysis page samples, shows, saves and loads the sensor's echoes.
+    // The Analysis page samples, shows, saves and loads the sensor's echoes.
     public class EchoTests
     {
         private static int Samples(Control page) { return int.Parse(page.Controls.Find("lblSampleCountValue", true).Single().Text); }
@@ -29,14 +29,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_SampleSelectSaveAndLoadEchoes()
+        public void SampleSelectSaveAndLoadEchoes()
         {
             using (TestContainer.JobsOnThisThread())
             {
-                SampleSelectSaveAndLoadEchoes();
+                SampleSelectSaveAndLoadEchoesSteps();
             }
         }
-        private void SampleSelectSaveAndLoadEchoes()
+        private void SampleSelectSaveAndLoadEchoesSteps()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
@@ -110,7 +110,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J9_EchoArrayParsingAndAccumulation()
+        public void EchoArrayParsingAndAccumulation()
         {
             var array = new EchoArray("2|100|0.5|30|200|-7|12");
             Assert.Equal("100 0.5 30|200 -7 12", string.Join("|", array.EchoList.Select(e => e.Distance + " " + e.Velocity + " " + e.Amplitude)));

@@ -43,7 +43,7 @@ namespace Tests
         private static string HelpFile(DtmMain dtm) { return Item<string>(dtm, VAR.VarHelpFile).Value; }
 
         [Fact]
-        public void J5_DifferingValuesOpenTheDialogAndUploadEqualises()
+        public void DifferingValuesOpenTheDialogAndUploadEqualises()
         {
             var c = new TestContainer();
             var dtm = Connect(c, new MWC25MSensor(), d => Item<string>(d, VAR.VarFunctionTag).Value = "Tank 1");
@@ -58,7 +58,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J10_RestoreFactorySettingsOnlineAndOffline()
+        public void RestoreFactorySettingsOnlineAndOffline()
         {
             var c = new TestContainer { Answer = 1 };
             var sensor = new MWC25MSensor();
@@ -82,7 +82,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J11_InformationPagesShowUploadedValues()
+        public void InformationPagesShowUploadedValues()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             Control page = Page(dtm, "Information", "J1939");
@@ -106,7 +106,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J12_SaveLoadPrintAndHelpButtons()
+        public void SaveLoadPrintAndHelpButtons()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
@@ -144,7 +144,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_ABadDataFileIsReported()
+        public void ABadDataFileIsReported()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
@@ -158,7 +158,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_HelpFileOfTheLanguageElseTheDefault()
+        public void HelpFileOfTheLanguageElseTheDefault()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             Assert.EndsWith(Path.Combine("html", "Help_409.html"), HelpFile(dtm));
@@ -168,7 +168,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_ValidationDownloadWritesAndDisconnectGoesOffline()
+        public void ValidationDownloadWritesAndDisconnectGoesOffline()
         {
             var c = new TestContainer();
             var sensor = new MWC25MSensor();

@@ -49,14 +49,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J8_SettingsDialogThenLoggingFromTheObservePage()
+        public void SettingsDialogThenLoggingFromTheObservePage()
         {
             using (TestContainer.JobsOnThisThread())
             {
-                SettingsDialogThenLoggingFromTheObservePage();
+                SettingsDialogThenLoggingFromTheObservePageSteps();
             }
         }
-        private void SettingsDialogThenLoggingFromTheObservePage()
+        private void SettingsDialogThenLoggingFromTheObservePageSteps()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
@@ -102,7 +102,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_FieldsFollowTheLogMode()
+        public void FieldsFollowTheLogMode()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             Control dialog = Open(dtm, DtmConsts.CGUI_PROGID_LOGSETTINGS, 400);
@@ -125,7 +125,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_CancelRestoresTheSnapshotOkKeeps()
+        public void CancelRestoresTheSnapshotOkKeeps()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             Press(dtm, VAR.ButtonLogSettings);
@@ -142,7 +142,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_ToleranceLogsLeavingTheBandWithBeforeAndAfter()
+        public void ToleranceLogsLeavingTheBandWithBeforeAndAfter()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             Set(dtm, VAR.VarLogMode, 3, VAR.VarLogToleranceValue, 100f, VAR.VarLogBefore, 1, VAR.VarLogAfter, 1);
@@ -153,7 +153,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_LimitLogsTheCrossingInTheTriggersDirection()
+        public void LimitLogsTheCrossingInTheTriggersDirection()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             Set(dtm, VAR.VarLogMode, 4, VAR.VarLogLimitValue, 500f, VAR.VarLogBefore, 1, VAR.VarLogAfter, 1);
@@ -163,7 +163,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_NoFileNameExistingFileAndWriteErrorAreReported()
+        public void NoFileNameExistingFileAndWriteErrorAreReported()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);

@@ -40,14 +40,14 @@ namespace Tests
         }
 
         [Fact]
-        public void J7_ObserveLiveTrendSaveDisconnectAndOpen()
+        public void ObserveLiveTrendSaveDisconnectAndOpen()
         {
             using (TestContainer.JobsOnThisThread())
             {
-                ObserveLiveTrendSaveDisconnectAndOpen();
+                ObserveLiveTrendSaveDisconnectAndOpenSteps();
             }
         }
-        private void ObserveLiveTrendSaveDisconnectAndOpen()
+        private void ObserveLiveTrendSaveDisconnectAndOpenSteps()
         {
             var c = new TestContainer();
             var dtm = TestContainer.StartDtm(c);
@@ -94,7 +94,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_RecordsAreParsedAndThrottledByTheCycleTime()
+        public void RecordsAreParsedAndThrottledByTheCycleTime()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var page = OpenObserve(dtm);
@@ -151,7 +151,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_AxisRangesAndScrollArea()
+        public void AxisRangesAndScrollArea()
         {
             DateTime t = new DateTime(2024, 1, 1, 10, 0, 0);
             var x = new ChartXAxisDateTime("x") { ScaleMode = enumChartScaleMode.Follow };

@@ -34,7 +34,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_TreeTilesTabsAndHelpContextIds()
+        public void TreeTilesTabsAndHelpContextIds()
         {
             var ctrl = OpenConfiguration(TestContainer.StartDtm(new TestContainer()));
             Assert.Equal(new[] { "Sensor information", "Configuration", "Analysis", "Observe", "Service", "Information" }, Find<TreeView>(ctrl).Single().Nodes.Cast<TreeNode>().Select(n => n.Text));
@@ -71,7 +71,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J13_ConnectionAndLanguageReachThePages()
+        public void ConnectionAndLanguageReachThePages()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = OpenConfiguration(dtm);
@@ -94,7 +94,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J6_PagesShowLabelsValueListsAndWriteTheDtmValue()
+        public void PagesShowLabelsValueListsAndWriteTheDtmValue()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = OpenConfiguration(dtm);
@@ -129,7 +129,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_ReadOnlyHandlingAndVisibilityShowInTheControls()
+        public void ReadOnlyHandlingAndVisibilityShowInTheControls()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = OpenConfiguration(dtm);
@@ -148,7 +148,7 @@ namespace Tests
         }
 
         [Fact]
-        public void J16_SelectionButtonsAndArrow()
+        public void SelectionButtonsAndArrow()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = OpenConfiguration(dtm);
@@ -194,7 +194,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_UIDataItemReportsChangesAndParsesValueLists()
+        public void UIDataItemReportsChangesAndParsesValueLists()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var ctrl = OpenConfiguration(dtm);
@@ -214,7 +214,7 @@ namespace Tests
         }
 
         [Fact]
-        public void Rule_DisplayManagerScopesAndLanguageChange()
+        public void DisplayManagerScopesAndLanguageChange()
         {
             var dtm = TestContainer.StartDtm(new TestContainer());
             var manager = new BaseDisplayManager(dtm.BOModule.Language, 1033, (SDKTYPELIBLib.ISDKManager)dtm.Components.GetComponent("SDKManager"));
